@@ -5,8 +5,6 @@ using UnityEngine;
 using Components;
 using Components.Entities;
 using Components.Actors;
-using Components.Managers;
-using Components.Events;
 using Components.Enumerations;
 
 //地图逻辑脚本

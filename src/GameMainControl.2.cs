@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Security.Cryptography;
 using UnityEngine.UI;
-using DG.Tweening;
 using Components.Enumerations;
 using SimpleFramework;
 using Components.Entities;
@@ -146,7 +145,7 @@ public partial class GameMainControl : MonoBehaviour
         // the labels are left unchanged.
         switch (job)
         {
-            case JobTypeEnums.Warr:
+            case JobTypeEnums.Warrior:
                 if (isOther)
                 {
                     lblOtherDC.text = "攻击：" + ablility.DC + "-" + ablility.MaxDc;
@@ -391,6 +390,7 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (panelFight != null)
         {
+            panelFight.SetActive(true);
         }
     }
     #endregion
@@ -403,6 +403,7 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (panelScenes != null)
         {
+            panelScenes.SetActive(true);
         }
     }
     /// <summary>

@@ -443,8 +443,8 @@ public partial class GameMainControl : MonoBehaviour
 		{
 			sprite = null;
 			// The icon comes from temHumItems, not from humItemObj, so the caller must set
-			// temHumItems to the item being confirmed first. gridItemClick_ItemClickEvent does
-			// this before calling here.
+			// temHumItems to the item being confirmed first. gridItemClick_ItemClickEvent and
+			// MakeItem do this before calling here.
 			sprite = ((temHumItems.Items.Source < 585) ? GetSpriteResources(string.Empty + temHumItems.Items.Source, "Items") : GetSpriteResources("Items" + temHumItems.Items.Source, "Items" + temHumItems.Items.Source));
 			component.sprite = sprite;
 			GameObject.Find("ImgConfirmItem").GetComponent<RectTransform>();

@@ -635,10 +635,11 @@ public partial class GameMainControl : MonoBehaviour {
     ///     开始挖矿
     /// </summary>
     public void BeginDigMineral() {
-        // Mining starts by stopping an idle fight. isDigEnd false lets the message loop keep
-        // sending dig requests.
+        // Mining starts by stopping an idle fight and sending the first dig request. isDigEnd false
+        // lets the message loop keep sending the next ones.
         EndFight();
         isDigEnd = false;
+        DigMineral();
     }
     /// <summary>
     ///     结束挖矿
@@ -726,7 +727,10 @@ public partial class GameMainControl : MonoBehaviour {
             else if (GameSettings.humPackageList == null || GameSettings.humPackageList.Count == 0){
                 lblDigMineral.text = "请在背包里放上材料（黑铁和首饰）";
             }
-            else if (weaphoneItems != null) ShowConfirmFrm(weaphoneItems, "你确认要锻造该物品？", 2);
+            else if (weaphoneItems != null) {
+                temHumItems = weaphoneItems;
+                ShowConfirmFrm(weaphoneItems, "你确认要锻造该物品？", 2);
+            }
         }
         else lblDigMineral.text = "请在主手上拿上要锻造的武器";
         

@@ -47,13 +47,15 @@ public partial class GameMainControl : MonoBehaviour
     public void ContinueTower()
     {
         // When TowerFightCount is zero or below, the run counts as lost. The fight buttons come
-        // back, the tower button is hidden and no new floor is requested.
+        // back, the tower button stays hidden (EnterTower hid it, so Find may return null) and no
+        // new floor is requested.
         if (GameSettings.humData.TowerFightCount <= 0)
         {
             lblSystemMessage.text = "通天塔战斗已经失败！";
             btnStartFight.SetActive(true);
             btnEndFight.SetActive(true);
-            GameObject.Find("btnTowerFight").SetActive(false);
+            GameObject btnTowerFight = GameObject.Find("btnTowerFight");
+            if (btnTowerFight != null) btnTowerFight.SetActive(false);
             // isInTower stays true here, so a later continue-fight event still routes to
             // ContinueTower and lands in this lost branch again, not in ContinueFight.
             isInTower = true;

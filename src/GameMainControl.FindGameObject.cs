@@ -1,4 +1,3 @@
-using DG.Tweening;
 using SimpleFramework;
 using SimpleFramework.Manager;
 using UnityEngine;

@@ -6,11 +6,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using SimpleFramework.Manager;
-using DG.Tweening;
-using Runner;
-using Debuger;
 using ExitGames.Client.Photon;
-using Random = UnityEngine.Random;
 
 public partial class GameMainControl : MonoBehaviour
 {
