@@ -84,10 +84,11 @@ public partial class GameMainControl : MonoBehaviour
         var speakContent = GameObject.Find("txtTalkContent").GetComponent<InputField>();
         if (speakContent == null) return;
         if (speakContent.text.Length <= 0) return;
-        // Messages are sent only when at least 2 seconds have passed since lastSpeakTime.
-        // Otherwise the typed text is left in the input.
+        // Messages are sent only when at least 2 seconds have passed since lastSpeakTime (the last
+        // send). Otherwise the typed text is left in the input.
         if ((DateTime.Now - lastSpeakTime).TotalSeconds >= 2) //操作时间间隔大于2秒
         {
+            lastSpeakTime = DateTime.Now;
             var speakMessage = new Speak();
             speakMessage.HumIdx = GameSettings.humData.nIdx;
             // Sender name and yellow color are embedded as rich text. The local echo reuses the
