@@ -7,16 +7,6 @@ namespace GameTests
     /// <summary>Fighting from the screen: maps, monster fights and the tower.</summary>
     public class FightTests
     {
-        /// <summary>Runs the game in steps of 0.1 s until the condition holds (at most the given game seconds).</summary>
-        internal static void WaitFor(Session s, Func<bool> done, double seconds)
-        {
-            for (double t = 0; !done(); t += 0.1)
-            {
-                Assert.True(t < seconds, "timed out");
-                s.Wait(0.1);
-            }
-        }
-
         static int Lines(Session s)
         {
             return s.Text("lblFightMessage").Split('\n', StringSplitOptions.RemoveEmptyEntries).Length;
@@ -27,25 +17,20 @@ namespace GameTests
             return s.Find(path).GetComponent<T>();
         }
 
-        internal static string Sprite(Session s, string path)
-        {
-            return Get<UnityEngine.UI.Image>(s, path).sprite.name;
-        }
-
         [Fact]
         public void ChoosingAMapHighlightsItAndTheNextFightIsThere()
         {
             using (var s = new Session())
             {
                 s.Run("click btnScene3");
-                Assert.Equal(("UI/btnBgNormal", "UI/00161"), (Sprite(s, "btnScene3"), Sprite(s, "btnScene1")));
+                Assert.Equal(("UI/btnBgNormal", "UI/00161"), (ScreenItems.Sprite(s, "btnScene3"), ScreenItems.Sprite(s, "btnScene1")));
 
                 // the 14-17 clones follow btnTowerFight; the second is map 15
                 Assert.Equal("黑度宫", s.Text("PanelSelectSences/#15/Text"));
                 s.Run("click PanelSelectSences/#15");
-                Assert.Equal("UI/00161", Sprite(s, "btnScene3"));
+                Assert.Equal("UI/00161", ScreenItems.Sprite(s, "btnScene3"));
                 s.Run("click btnStartFight");
-                WaitFor(s, () => s.Text("lblFightMessage").Contains("VS"), 5);
+                Assert.True(s.Until(() => s.Text("lblFightMessage").Contains("VS"), 5));
                 Assert.Contains("\"MapCode\":\"15\"", s.Received("GetMonsterInMap").Single());
                 Assert.Contains("\"MonsterName\":\"祖玛卫士\"", s.Received("FightWithMonsterIOS").Single());
                 Assert.StartsWith("道尘<color=red>VS</color>祖玛卫士", s.Text("lblFightMessage"));
@@ -60,19 +45,19 @@ namespace GameTests
                 s.Run("click btnStartFight");
                 Assert.Equal("开始战斗.....", s.Text("lblSystemMessage"));
                 Assert.Equal((false, true), (s.Active("btnStartFight"), s.Active("btnEndFight")));
-                WaitFor(s, () => Lines(s) > 0, 5);
+                Assert.True(s.Until(() => Lines(s) > 0, 5));
                 string monster = s.Received("FightWithMonsterIOS").Single().Contains("\"鸡\"") ? "鸡" : "鹿";
                 Assert.Equal("道尘<color=red>VS</color>" + monster, s.Text("lblFightMessage").TrimEnd('\n'));
                 s.Wait(1);
                 Assert.Equal(2, Lines(s));
 
-                WaitFor(s, () => s.Received("CheckFightResult").Count == 1, 20);
+                Assert.True(s.Until(() => s.Received("CheckFightResult").Count == 1, 20));
                 Assert.Contains("\"MonsterName\":\"" + monster + "\"", s.Received("CheckFightResult")[0]);
-                WaitFor(s, () => s.Text("lblFightMessage").Contains("道尘<color=red>打败了</color>" + monster + "\n【系统】：打败了"), 3);
+                Assert.True(s.Until(() => s.Text("lblFightMessage").Contains("道尘<color=red>打败了</color>" + monster + "\n【系统】：打败了"), 3));
 
-                WaitFor(s, () => s.Received("CheckFightResult").Count == 2, 30);
+                Assert.True(s.Until(() => s.Received("CheckFightResult").Count == 2, 30));
                 Assert.Equal(2, s.Received("FightWithMonsterIOS").Count);
-                WaitFor(s, () => s.Text("lblFightMessage") == "开始搜索新的怪物......", 10);
+                Assert.True(s.Until(() => s.Text("lblFightMessage") == "开始搜索新的怪物......", 10));
                 s.Run("click btnEndFight");
                 Assert.Equal((true, false), (s.Active("btnStartFight"), s.Active("btnEndFight")));
                 s.Wait(6);
@@ -86,11 +71,11 @@ namespace GameTests
             using (var s = new Session())
             {
                 s.Run("click btnStartFight");
-                WaitFor(s, () => Lines(s) > 0, 5);
+                Assert.True(s.Until(() => Lines(s) > 0, 5));
                 s.Run("click btnEndFight");
                 Assert.Equal("<color=green>战斗未结束！不能停止战斗！</color>", s.Text("lblSystemMessage"));
                 Assert.Equal((false, true), (s.Active("btnStartFight"), s.Active("btnEndFight")));
-                WaitFor(s, () => s.Received("FightWithMonsterIOS").Count == 2, 30);
+                Assert.True(s.Until(() => s.Received("FightWithMonsterIOS").Count == 2, 30));
             }
         }
 
@@ -107,9 +92,9 @@ namespace GameTests
             using (var s = new Session())
             {
                 s.Run("click btnStartFight");
-                WaitFor(s, () => Lines(s) > 0, 5);
+                Assert.True(s.Until(() => Lines(s) > 0, 5));
                 s.Server.World.Characters.Find(c => c.Hum.sChrName == "道尘").Hum.TotalFightCount = 0;
-                WaitFor(s, () => s.Text("lblSystemMessage") == "今天战斗次数已经用完！", 30);
+                Assert.True(s.Until(() => s.Text("lblSystemMessage") == "今天战斗次数已经用完！", 30));
                 Assert.Equal((false, false), (s.Active("btnStartFight"), s.Active("btnEndFight")));
                 s.Wait(3);
                 Assert.Single(s.Received("FightWithMonsterIOS"));
@@ -124,10 +109,10 @@ namespace GameTests
                 s.Run("click btnTowerFight");
                 Assert.Equal("进入通天塔.....", s.Text("lblSystemMessage"));
                 Assert.Equal((false, false, false), (s.Active("btnTowerFight"), s.Active("btnStartFight"), s.Active("btnEndFight")));
-                WaitFor(s, () => s.Text("lblFightMessage").Contains("通天塔第1层：道尘 VS 鸡"), 5);
-                WaitFor(s, () => s.Text("lblFightMessage").Contains("通天塔第2层：道尘 VS 鹿"), 20);
+                Assert.True(s.Until(() => s.Text("lblFightMessage").Contains("通天塔第1层：道尘 VS 鸡"), 5));
+                Assert.True(s.Until(() => s.Text("lblFightMessage").Contains("通天塔第2层：道尘 VS 鹿"), 20));
                 Assert.Collection(s.Received("EnterTower"), l => Assert.Contains("\"Id\":1,", l), l => Assert.Contains("\"Id\":2,", l));
-                WaitFor(s, () => s.Text("lblSystemMessage") == "通天塔战斗已经失败！", 20);
+                Assert.True(s.Until(() => s.Text("lblSystemMessage") == "通天塔战斗已经失败！", 20));
                 Assert.Equal((true, false), (s.Active("btnStartFight"), s.Active("btnEndFight")));
                 s.Wait(4);
                 Assert.Equal(2, s.Received("EnterTower").Count);

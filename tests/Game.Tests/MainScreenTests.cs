@@ -21,9 +21,9 @@ namespace GameTests
                 Assert.Equal(("500000", "200"), (s.Text("lblGoldNum"), s.Text("lblDiamondNum")));
                 Assert.Equal("VIP7 (600/1000)", s.Text("lblVip"));
                 // worn: weapon (luck 2: yellow), helmet, bracelet (AC 1: blue); slot 2 is empty
-                Assert.Equal(("UI/ui_goldItem_014", "Items/21"), (Sprite(s, "Dress8"), Sprite(s, "DressMask8")));
-                Assert.Equal(("Items/32", "UI/tx_item_blue_014"), (Sprite(s, "DressMask1"), Sprite(s, "Dress5")));
-                Assert.Equal("UI/UIMask", Sprite(s, "DressMask2"));
+                Assert.Equal(("UI/ui_goldItem_014", "Items/21"), (ScreenItems.Sprite(s, "Dress8"), ScreenItems.Sprite(s, "DressMask8")));
+                Assert.Equal(("Items/32", "UI/tx_item_blue_014"), (ScreenItems.Sprite(s, "DressMask1"), ScreenItems.Sprite(s, "Dress5")));
+                Assert.Equal("UI/UIMask", ScreenItems.Sprite(s, "DressMask2"));
                 Assert.Equal(13, GameSettings.humPackageList.Count);
                 Assert.Equal("【系统】：上次离线挂机在比奇城外战斗了30分钟，获得经验3000，金币500。", s.Text("lblSystemMessage"));
                 Assert.Equal("【系统】：欢迎来到服务器替身的测试世界，祝你游戏愉快！\n", s.Text("lblBroadCastMessage"));
@@ -43,7 +43,7 @@ namespace GameTests
 
                 // the exp of the first kill, once the server has counted it
                 s.Run("click btnStartFight");
-                WaitFor(s, () => s.Text("lblHumExp") != "12000/50000", 20);
+                Assert.True(s.Until(() => s.Text("lblHumExp") != "12000/50000", 20));
                 Assert.Contains(s.Text("lblHumExp"), new[] { "12010/50000", "12020/50000" });
             }
             using (var s = new Session("战神"))

@@ -161,11 +161,11 @@ namespace GameTests
         /// <summary>Lets the game run in small steps until the condition holds, at most maxSeconds of its clock.</summary>
         public static bool Until(this Session s, Func<bool> done, double maxSeconds = 40)
         {
-            for (double t = 0; !done(); t += 0.25)
+            for (double t = 0; !done(); t += 0.1)
             {
                 if (t >= maxSeconds)
                     return false;
-                s.Wait(0.25);
+                s.Wait(0.1);
             }
             return true;
         }

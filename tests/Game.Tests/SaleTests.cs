@@ -9,8 +9,6 @@ namespace GameTests
     /// <summary>The auction house (job 15): pages, buying, withdrawing, listing and their refusals.</summary>
     public class SaleTests
     {
-        static HumItems Item(Session s, string idx) => s.Server.World.HumItems.Find(i => i.Idx == idx);
-
         static int Rows(Session s) => s.Find("PanelSaleItemList").transform.childCount;
 
         [Fact]
@@ -26,10 +24,10 @@ namespace GameTests
                 Assert.Contains("<color=red>5</color>元宝", s.Text("lblConfirmMessage"));
                 s.Run("click btnConfirm");
                 s.Wait(1);
-                Assert.Equal(7, Item(s, "60").HumIdx);
+                Assert.Equal(7, ScreenItems.Item(s, "60").HumIdx);
                 s.Run("click PanelSaleItemList/#0/btnBuy");
                 s.Wait(1);
-                Assert.Equal(0, Item(s, "40").StoreWhere);
+                Assert.Equal(0, ScreenItems.Item(s, "40").StoreWhere);
                 Assert.Equal("布衣(男)", s.Text("PanelSaleItemList/#0/ItemName"));
                 s.Run("click btnCloseSale");
                 s.Run("click btnPackage");
@@ -40,7 +38,7 @@ namespace GameTests
                 s.Run("type txtItemInSalePrice 3");
                 s.Run("click btnPutItemInSale");
                 s.Wait(1);
-                Assert.Equal(3, Item(s, "1").Count);
+                Assert.Equal(3, ScreenItems.Item(s, "1").Count);
                 Sale listed = s.Server.World.Sales.Last();
                 Assert.Equal((2, 3, "道尘"), (listed.HumItems.Count, listed.Diamond, listed.Saler));
                 Assert.Equal(200 - 5 - 1, s.Server.World.Characters[0].Hum.nGameDiamond);
@@ -98,7 +96,7 @@ namespace GameTests
                 s.Run("type txtItemInSaleNum 3");
                 s.Run("click btnPutItemInSale");
                 s.Wait(1);
-                Assert.Equal(-3, Item(s, "2").StoreWhere);
+                Assert.Equal(-3, ScreenItems.Item(s, "2").StoreWhere);
                 Assert.False(s.Active("PanelPutItemInSale"));
             }
         }

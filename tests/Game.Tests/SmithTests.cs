@@ -7,8 +7,6 @@ namespace GameTests
     /// <summary>The blacksmith panel and the bag's luck and strengthen modes (jobs 16-20).</summary>
     public class SmithTests
     {
-        static HumItems Item(Session s, string idx) => s.Server.World.HumItems.Find(i => i.Idx == idx);
-
         static int Diamonds(Session s) => s.Server.World.Characters[0].Hum.nGameDiamond;
 
         /// <summary>Clicks a blacksmith button and returns the message it leaves.</summary>
@@ -48,7 +46,7 @@ namespace GameTests
                 s.Run("click btnMakeWeapone");
                 Assert.Equal("你确认要锻造该物品？", s.Text("lblConfirmMessage"));
                 Assert.Equal("少侠，你的武器已经锻造完毕，请收下。", Smith(s, "btnConfirm"));
-                Assert.Equal(1, Item(s, "20").MakeCount);
+                Assert.Equal(1, ScreenItems.Item(s, "20").MakeCount);
                 Assert.Equal(400000, s.Server.World.Characters[0].Hum.nGold);
             }
         }
@@ -61,7 +59,7 @@ namespace GameTests
                 s.Run("click btnBlackSmith");
                 s.Run("click btnMakeWeapone");
                 Assert.Equal("少侠，很遗憾，你的武器破碎了，请下次再来。", Smith(s, "btnConfirm"));
-                Assert.Null(Item(s, "20"));
+                Assert.Null(ScreenItems.Item(s, "20"));
             }
             using (var s = new Session(setup: w => w.HumItems.RemoveAll(i => i.HumIdx == 7 && i.StoreWhere == 0)))
             {
@@ -114,7 +112,7 @@ namespace GameTests
                 s.Run("click btnConfirm");
                 s.Wait(1);
                 Assert.Equal("传承成功！", s.Text("lblItemLuckAlertMessage"));
-                Assert.Equal((2, 0, 150), (Item(s, "11").Luck, Item(s, "20").Luck, Diamonds(s)));
+                Assert.Equal((2, 0, 150), (ScreenItems.Item(s, "11").Luck, ScreenItems.Item(s, "20").Luck, Diamonds(s)));
             }
         }
 
@@ -133,7 +131,7 @@ namespace GameTests
                 s.Run("click btnConfirm");
                 s.Wait(1);
                 Assert.Equal("强化成功！", s.Text("lblPowerEquipMessage"));
-                HumItems necklace = Item(s, "8");
+                HumItems necklace = ScreenItems.Item(s, "8");
                 Assert.Equal((1, 1, 1, 1, 199), (necklace.AC, necklace.DC, necklace.Luck, necklace.MakeCount, Diamonds(s)));
             }
         }
