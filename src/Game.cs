@@ -64,11 +64,6 @@ public class Game : MonoBehaviour, IPhotonPeerListener
         }
     }
 
-    public void DebugReturn(DebugLevel level, string message)
-    {
-        Debug.Log(message);
-    }
-
     public void OnOperationResponse(OperationResponse operationResponse)
     {
         ReplyProcessor.Process(operationResponse.OperationCode, operationResponse.Parameters);

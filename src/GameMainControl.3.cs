@@ -925,14 +925,14 @@ public partial class GameMainControl : MonoBehaviour
 		else if (isInshop)
 		{
 			// The three purchase branches exclude one another, so a click buys at most once. Gold
-			// is checked against Price, StdMode 3 only needs at least one diamond, and AniCount 8
+			// is checked against Price, StdMode 3 against nGameDiamond by Stock, and AniCount 8
 			// is checked against nIncSpell by Stock.
 			if (humItems.Items.StdMode != 3 && temHumItems.Items.AniCount != 8 && humItems.Items.Price <= GameSettings.humData.nGold)
 			{
 				BuyItem(humItems);
 				lblBroadCastMessage.text = "【系统】:【" + humItems.Items.Name + "】购买成功！";
 			}
-			if (humItems.Items.StdMode == 3 && temHumItems.Items.AniCount != 8 && 1 <= GameSettings.humData.nGameDiamond)
+			if (humItems.Items.StdMode == 3 && temHumItems.Items.AniCount != 8 && humItems.Items.Stock <= GameSettings.humData.nGameDiamond)
 			{
 				BuyItem(humItems);
 				lblBroadCastMessage.text = "【系统】:【" + humItems.Items.Name + "】购买成功！";

@@ -56,9 +56,7 @@ public partial class GameMainControl : MonoBehaviour
             btnEndFight.SetActive(true);
             GameObject btnTowerFight = GameObject.Find("btnTowerFight");
             if (btnTowerFight != null) btnTowerFight.SetActive(false);
-            // isInTower stays true here, so a later continue-fight event still routes to
-            // ContinueTower and lands in this lost branch again, not in ContinueFight.
-            isInTower = true;
+            isInTower = false;
             EndFight();
             return;
         }

@@ -506,11 +506,13 @@ namespace GameServer
                 }
                 case OperationCode.MakeItem:
                 {
-                    // costs 100000 × (MakeCount + 1) gold; a weapon already forged 3 times or more breaks
+                    // costs 100000 × (MakeCount + 1) gold; a weapon already forged 3 times or more breaks;
+                    // a refusal (an unknown item, too little gold) carries no item
                     HumItems i = Item(Arg<HumItems>());
-                    HumData d = Hum(i.HumIdx).Hum;
-                    int cost = 100000 * (i.MakeCount + 1);
-                    if (d.nGold >= cost)
+                    HumData d = i == null ? null : Hum(i.HumIdx)?.Hum;
+                    int cost = 100000 * ((i?.MakeCount ?? 0) + 1);
+                    HumItems result = null;
+                    if (d != null && d.nGold >= cost)
                     {
                         d.nGold -= cost;
                         if (i.MakeCount >= 3)
@@ -523,8 +525,9 @@ namespace GameServer
                             i.MakeCount++;
                             i.Maker = d.sChrName;
                         }
+                        result = i;
                     }
-                    Reply(c, ReplyCode.OnGetMakeItemResult, i);
+                    Reply(c, ReplyCode.OnGetMakeItemResult, result);
                     break;
                 }
                 case OperationCode.MakeFly:
@@ -662,7 +665,8 @@ namespace GameServer
                 case OperationCode.CancleSaleItem:
                 {
                     // a listing can be withdrawn 24 hours after it was put up
-                    Sale s = World.Sales.Find(x => x.Id == Arg<Sale>().Id);
+                    int id = Arg<Sale>().Id;
+                    Sale s = World.Sales.Find(x => x.Id == id);
                     if (s != null && (DateTime.Now - s.AddTime).TotalHours >= 24)
                     {
                         s.HumItems.StoreWhere = 0;

@@ -1,9 +1,7 @@
 // Stands in for the Photon client library (ExitGames.Client.Photon): its enums.
 namespace ExitGames.Client.Photon
 {
-    public enum ConnectionProtocol : byte { Udp = 0, Tcp = 1 }
-
-    public enum DebugLevel : byte { OFF, ERROR, WARNING, INFO, ALL }
+    public enum ConnectionProtocol : byte { Tcp = 1 }
 
     /// <summary>
     /// Status changes the peer reports through IPhotonPeerListener.OnStatusChanged.

@@ -6,8 +6,6 @@ namespace ExitGames.Client.Photon
     /// </summary>
     public interface IPhotonPeerListener
     {
-        void DebugReturn(DebugLevel level, string message);
-
         void OnOperationResponse(OperationResponse operationResponse);
 
         void OnStatusChanged(StatusCode statusCode);

@@ -20,8 +20,6 @@ namespace ExitGames.Client.Photon
     {
         public byte OperationCode;
 
-        public short ReturnCode;
-
         public Dictionary<byte, object> Parameters = new Dictionary<byte, object>();
     }
 

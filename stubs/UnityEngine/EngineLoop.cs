@@ -32,9 +32,6 @@ namespace UnityEngine
         static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>(ReferenceEqualityComparer.Instance);
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        /// <summary>The loop clock in seconds.</summary>
-        public static float time { get => (float)clock; set => clock = value; }
-
         /// <summary>One frame: clock, Start, Update, due Invokes, due coroutines, then the deferred Destroys.</summary>
         public static void Frame(float deltaSeconds)
         {
@@ -166,7 +163,7 @@ namespace UnityEngine
         {
             Vector3 p = target.transform.position;
             Input.mousePosition = p;
-            var data = new PointerEventData { position = new Vector2(p.x, p.y) };
+            var data = new PointerEventData();
             for (Transform t = target.transform; t is not null; t = t.parentTransform)
             {
                 List<Component> handlers = t.gameObject.components

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         /// <summary>Removes the runtime listeners only; persistent (layout) bindings stay, as in Unity.</summary>
         public void RemoveAllListeners() => listeners.Clear();
@@ -61,10 +60,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class PointerEventData
-    {
-        public Vector2 position { get; set; }
-    }
+    public class PointerEventData { }
 
     public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }

@@ -69,7 +69,7 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction { }
 
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, WindowsEditor, Android, IPhonePlayer }
+    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, WindowsEditor, Android }
 
     public enum CursorMode { Auto }
 

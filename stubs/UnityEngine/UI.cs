@@ -74,20 +74,6 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
-        int current;
-
-        public UnityEvent onValueChanged { get; set; } = new UnityEvent();
-
-        /// <summary>Setting a new value invokes onValueChanged.</summary>
-        public int value
-        {
-            get => current;
-            set
-            {
-                if (current == value) return;
-                current = value;
-                onValueChanged.Invoke();
-            }
-        }
+        public int value { get; set; }
     }
 }

@@ -100,7 +100,7 @@ namespace GameTests
         [Fact]
         public void WarehouseMovesItemsBothWaysWithMoreCellsAboveVip6()
         {
-            using (var s = new Session())
+            using (var s = new Session(setup: w => w.Characters[0].Hum.nBindGold = 600))
             {
                 s.Run("click btnStore");
                 s.Run("click btnPackage");

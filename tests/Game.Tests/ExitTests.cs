@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>Leaving the game: offline fight and exit (job 26), the character list (28), quit (31).</summary>
+    /// <summary>Leaving the game: offline fight and exit, back to the character list, quit.</summary>
     public class ExitTests
     {
         static Character Hum(Session s, string name)

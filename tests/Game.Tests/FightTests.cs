@@ -117,6 +117,11 @@ namespace GameTests
                 s.Wait(4);
                 Assert.Equal(2, s.Received("EnterTower").Count);
                 Assert.Empty(s.Received("CheckFightResult"));
+
+                // after the run, a fight is a monster fight again: its kill is checked and the next one follows
+                s.Run("click btnStartFight");
+                Assert.True(s.Until(() => s.Received("FightWithMonsterIOS").Count == 2, 40));
+                Assert.Single(s.Received("CheckFightResult"));
             }
         }
     }

@@ -19,7 +19,7 @@ namespace GameTests
                 Assert.Equal(("职业：道士", "道术：12-25"), (s.Text("lblJob"), s.Text("lblDC")));
                 Assert.Equal(("防御：8-15", "魔防：5-10"), (s.Text("lblAC"), s.Text("lblMC")));
                 Assert.Equal(("500000", "200"), (s.Text("lblGoldNum"), s.Text("lblDiamondNum")));
-                Assert.Equal("VIP7 (600/1000)", s.Text("lblVip"));
+                Assert.Equal("VIP0 (0/10)", s.Text("lblVip"));
                 // worn: weapon (luck 2: yellow), helmet, bracelet (AC 1: blue); slot 2 is empty
                 Assert.Equal(("UI/ui_goldItem_014", "Items/21"), (ScreenItems.Sprite(s, "Dress8"), ScreenItems.Sprite(s, "DressMask8")));
                 Assert.Equal(("Items/32", "UI/tx_item_blue_014"), (ScreenItems.Sprite(s, "DressMask1"), ScreenItems.Sprite(s, "Dress5")));

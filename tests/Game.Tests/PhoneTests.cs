@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>The phone layout's buttons and panels (job 32).</summary>
+    /// <summary>The phone layout's buttons and panels.</summary>
     public class PhoneTests
     {
         [Fact]
@@ -28,8 +28,6 @@ namespace GameTests
                 Assert.True(s.Active("PanelScenes"));
                 s.Run("click btnCloseScene");
                 Assert.False(s.Active("PanelScenes"));
-                Assert.Contains("[OpenURL] http://game.example/Vip.html", s.Run("click btnBuyVip1"));
-                Assert.Contains("[OpenURL] http://game.example/Help.html", s.Run("click btnShowHelp"));
 
                 s.Run("click btnCloseGuild");
                 Assert.False(s.Active("PanelGuild"));

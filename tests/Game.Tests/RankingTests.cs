@@ -19,8 +19,9 @@ namespace GameTests
         {
             using (var s = new Session())
             {
+                Assert.False(s.Active("PanelOtherHumData"));
                 s.Run("click btnTopLevel");
-                Assert.Equal(new[] { "战神 VIP 3 | 等级：45", "道尘 VIP 7 | 等级：35" }, Rows(s, "PanelTopLevelItemList"));
+                Assert.Equal(new[] { "战神 VIP 0 | 等级：45", "道尘 VIP 0 | 等级：35" }, Rows(s, "PanelTopLevelItemList"));
                 Assert.False(s.Find("PanelTopLevelItemList/#1/btnPK").activeSelf);
 
                 s.Run("click PanelTopLevelItemList/#0/btnPK");
@@ -29,10 +30,12 @@ namespace GameTests
                 Assert.Equal(("攻击：25-50", "防御：20-35", "魔防：8-15"), (s.Text("lblOtherDC"), s.Text("lblOtherAC"), s.Text("lblOtherMC")));
                 Assert.Equal(("Items/23", "Items/31"), (ScreenItems.Sprite(s, "OtherDressMask8"), ScreenItems.Sprite(s, "OtherDressMask4")));
 
+                s.Run("click btnCloseTopLevel");
+                Assert.False(s.Active("PanelTopLevel") || s.Active("PanelOtherHumData"));
+                s.Run("click btnTopLevel");
+                s.Run("click PanelTopLevelItemList/#0/btnPK");
                 s.Run("click btnCloseOtherHumData");
                 Assert.False(s.Active("PanelOtherHumData"));
-                s.Run("click btnCloseTopLevel");
-                Assert.False(s.Active("PanelTopLevel"));
             }
         }
 

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>The auction house (job 15): pages, buying, withdrawing, listing and their refusals.</summary>
+    /// <summary>The auction house: pages, buying, withdrawing, listing and their refusals.</summary>
     public class SaleTests
     {
         static int Rows(Session s) => s.Find("PanelSaleItemList").transform.childCount;

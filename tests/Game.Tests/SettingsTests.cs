@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>Auto-sell settings (job 13) and the code string they send; each test starts and ends with none saved.</summary>
+    /// <summary>Auto-sell settings and the code string they send; each test starts and ends with none saved.</summary>
     public class SettingsTests : IDisposable
     {
         public SettingsTests()

@@ -50,21 +50,14 @@ namespace GameTests
         [Fact]
         public void TooLittleMoneyBuysNothing()
         {
-            using (var s = new Session("战神", setup: w => w.Characters[1].Hum.nGameDiamond = 5))
+            using (var s = new Session("战神", setup: w => w.Characters[1].Hum.nGameDiamond = 10))
             {
                 s.Run("click btnShop");
                 Buy(s, "btnStdMode2", 2);
+                Buy(s, "btnStdMode7", 1);
                 Buy(s, "btnMakeBook(Clone)", 0);
                 Assert.Empty(s.Received("BuyItemInShop"));
                 Assert.DoesNotContain("购买成功", s.Text("lblBroadCastMessage"));
-
-                // diamonds are checked by the server only: the request goes out and buys nothing
-                Buy(s, "btnStdMode7", 0);
-                Assert.Single(s.Received("BuyItemInShop"));
-                var hum = ScreenItems.Hum(s, "战神");
-                Assert.Equal((20000, 5, 10), (hum.nGold, hum.nGameDiamond, hum.nIncSpell));
-                Assert.DoesNotContain(s.Server.World.HumItems, i => i.HumIdx == 12 && i.Items.ItemID == 386);
-                Assert.Equal("5", s.Text("lblDiamondNum"));
             }
         }
 

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>The skill panel (job 14).</summary>
+    /// <summary>The skill panel.</summary>
     public class SkillTests
     {
         [Fact]

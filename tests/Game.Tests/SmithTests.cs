@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GameTests
 {
-    /// <summary>The blacksmith panel and the bag's luck and strengthen modes (jobs 16-20).</summary>
+    /// <summary>The blacksmith panel (mining, forging, crafting) and the bag's luck and strengthen modes.</summary>
     public class SmithTests
     {
         static int Diamonds(Session s) => s.Server.World.Characters[0].Hum.nGameDiamond;
@@ -95,6 +95,15 @@ namespace GameTests
                 Assert.Equal("合成书籍需要50元宝！", Smith(s, "PanelMineral/btnMakeBook(Clone)"));
                 Assert.Equal("合成碎片失败！", Smith(s, "btnMakeEquip"));
                 Assert.Empty(s.Received("MakeBook").Concat(s.Received("MakeItem")));
+            }
+            // the gold is spent on a craft while the forge waits for its confirmation: the server refuses
+            using (var s = new Session(setup: w => w.Characters[0].Hum.nGold = 250000))
+            {
+                s.Run("click btnBlackSmith");
+                s.Run("click btnMakeWeapone");
+                Assert.Equal("合成成功！", Smith(s, "btnMakeFly2"));
+                Assert.Equal("合成成功！", Smith(s, "btnConfirm"));
+                Assert.Equal(0, ScreenItems.Item(s, "20").MakeCount);
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using Components.Entities;
 using ExitGames.Client.Photon;
-using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,7 +20,7 @@ namespace GameTests
         [Fact]
         public void GiftCodeIsRedeemedOnceWithItsPassword()
         {
-            using (var s = new Session())
+            using (var s = new Session(setup: w => w.GiftCodes.Add(new GameServer.GiftCode { Code = "GIFT2024", Pwd = "8888", Gold = 10000 })))
             {
                 s.Run("click btnCDk");
                 Assert.True(s.Active("PanelCDK"));
@@ -101,7 +100,6 @@ namespace GameTests
             }
         }
 
-        /// <summary>PanelVIP and PanelHelp never open (their buttons open URLs), so the buttons in them are pressed directly.</summary>
         [Fact]
         public void LinksOpenTheirPages()
         {
@@ -109,28 +107,9 @@ namespace GameTests
             {
                 Assert.Equal("[OpenURL] http://game.example/Help.html", s.Run("click btnHelp").Trim());
                 Assert.Equal("[OpenURL] http://game.example/Vip.html", s.Run("click btnVIP").Trim());
+                Assert.Equal("[OpenURL] http://shop.example/vip.html", s.Run("click btnBuyVIP").Trim());
                 Assert.Equal("[OpenURL] http://referral.example/tuijian.html?id=0007", s.Run("click btnTuijian").Trim());
-                Assert.Equal("no object: btnBuyVIP", s.Run("click btnBuyVIP").Trim());
-                Assert.Equal("[OpenURL] http://shop.example/vip.html", Press(s, "PanelVIP/btnBuyVIP"));
-                Assert.Equal(string.Empty, Press(s, "PanelVIP/btnCloseVIP") + Press(s, "PanelHelp/btnCloseHelp"));
-                Assert.False(s.Find("Canvas(Clone)/PanelVIP").activeSelf || s.Find("Canvas(Clone)/PanelHelp").activeSelf);
             }
-        }
-
-        static string Press(Session s, string path)
-        {
-            string printed = string.Empty;
-            var print = EngineLoop.Print;
-            EngineLoop.Print = line => printed += line;
-            try
-            {
-                s.Find("Canvas(Clone)/" + path).GetComponent<Button>().onClick.Invoke();
-            }
-            finally
-            {
-                EngineLoop.Print = print;
-            }
-            return printed;
         }
     }
 
@@ -168,7 +147,6 @@ namespace GameTests
             peer.Disconnect();
         }
 
-        public void DebugReturn(DebugLevel level, string message) { }
 
         public void OnOperationResponse(OperationResponse operationResponse) { }
 

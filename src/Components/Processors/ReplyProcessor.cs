@@ -16,7 +16,7 @@ namespace Components.Processors
             switch ((ReplyCode)code)
             {
                 case ReplyCode.OnGetMainHumData: value = GameSettings.humData = Operations.Unpack<HumData>(p); break;
-                case ReplyCode.OnGetUserDataResult: value = GameSettings.User = Operations.Unpack<Users>(p); break;
+                case ReplyCode.OnGetUserDataResult: value = Operations.Unpack<Users>(p); break;
                 case ReplyCode.OnGetMapList: GameSettings.mapList = Operations.Unpack<List<Map>>(p); return;
                 case ReplyCode.OnGetHumDressList: value = GameSettings.humDressList = Operations.Unpack<List<HumItems>>(p); break;
                 case ReplyCode.OnGetHumPackageList: value = GameSettings.humPackageList = Operations.Unpack<List<HumItems>>(p); break;
