@@ -202,9 +202,9 @@ public class GameLocationLogic
                             humMagic.MagicInfo = magic;
                             humMagic.MagicID = magic.MagicID;
                             monsterActor.usingMagic = humMagic;
-                            // With a summon active, the lightning damage is worked out against the
-                            // pet.
-                            if (humActor.hasCallOn)
+                            // With a living summon, the damage is worked out against the pet,
+                            // which takes it below; the physical attack does the same.
+                            if (humActor.hasCallOn && humActor.Pet.Ability.Hp > 0)
                                 monsterFightMsg.AttackDemage = monsterActor.Attack(humActor.Pet, AttackTypeEnums.Light);
                             else
                                 monsterFightMsg.AttackDemage = monsterActor.Attack(humActor, AttackTypeEnums.Light);
@@ -212,7 +212,7 @@ public class GameLocationLogic
                         }
                         else
                         {
-                            monsterFightMsg.AttackDemage = monsterActor.Attack(humActor, AttackTypeEnums.Normal);
+                            monsterFightMsg.AttackDemage = monsterActor.Attack(humActor.hasCallOn && humActor.Pet.Ability.Hp > 0 ? (ActorObject)humActor.Pet : humActor, AttackTypeEnums.Normal);
                             monsterFightMsg.SkillName = "<color=yellow>物理攻击</color>";
                         }
 
@@ -845,7 +845,7 @@ public class GameLocationLogic
                                 }
                                 #endregion
                                 #region --治疗--
-                                else if (humActor.Ability.Hp < humActor.Ability.MaxHp)
+                                else if (humHp < humActor.Ability.MaxHp)
                                 {
                                     humActor.HellCD = 6;
                                     humActor.DamageSpell(needSpell);
@@ -853,8 +853,8 @@ public class GameLocationLogic
                                     if (updateMagicLevel)
                                         GameData.UpdateHumMagicTrainPoint(callDown);
                                     #endregion
-                                    humActor.Ability.Hp += power;
-                                    if (humActor.Ability.Hp > humActor.Ability.MaxHp) { humActor.Ability.Hp = humActor.Ability.MaxHp; }
+                                    humHp += power;
+                                    if (humHp > humActor.Ability.MaxHp) { humHp = humActor.Ability.MaxHp; }
                                     humFightMessage.Message += "<color=green>" + humActor.name + "</color>对自己使用了<color=yellow>" + humFightMessage.SkillName + "</color>,增加血量<color=green>" + power + "</color>点。";
                                 }
                                 #endregion
@@ -1009,7 +1009,7 @@ public class GameLocationLogic
                         List<HumMagic> tempList = new List<HumMagic>();
                         foreach (HumMagic magic in humActor.MagicList)
                         {
-                            if (magic.MagicID != 4 && magic.MagicID != 2 && magic.MagicID != 6 && magic.MagicID != 14 && magic.MagicID != 15 && magic.MagicID != 17 && magic.MagicID != 30 && magic.MagicID != 31 && magic.MagicID != 66 && magic.MagicID != 72 && magic.MagicID != 29)
+                            if (magic.MagicID != 4 && magic.MagicID != 2 && magic.MagicID != 6 && magic.MagicID != 38 && magic.MagicID != 14 && magic.MagicID != 15 && magic.MagicID != 17 && magic.MagicID != 30 && magic.MagicID != 31 && magic.MagicID != 66 && magic.MagicID != 72 && magic.MagicID != 29)
                             {
                                 tempList.Add(magic);
                             }

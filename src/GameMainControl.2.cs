@@ -806,9 +806,9 @@ public partial class GameMainControl : MonoBehaviour
         humItems.HumIdx = GameSettings.humDataIdx;
         Game.SendMessage(Operations.BuyItemInShop(humItems));
         // The balance is lowered locally right after the request is sent, without waiting for a
-        // reply. StdMode 3 items cost Stock in nIncSpell (AniCount 8) or in diamonds; all other
-        // items cost Price in gold.
-        if (humItems.Items.StdMode != 3)
+        // reply. AniCount 8 items cost Stock in nIncSpell, other StdMode 3 items cost Stock in
+        // diamonds, and all other items cost Price in gold.
+        if (humItems.Items.StdMode != 3 && humItems.Items.AniCount != 8)
         {
             GameSettings.humData.nGold -= humItems.Items.Price;
         }

@@ -449,10 +449,9 @@ public partial class GameMainControl : MonoBehaviour
 			component.sprite = sprite;
 			GameObject.Find("ImgConfirmItem").GetComponent<RectTransform>();
 		}
-		// Each call adds another ItemClickCtrl, but GetComponent returns the first one. Removing
-		// the handler before adding it keeps that component at a single subscription, so one click
-		// sends one request.
-		ConfirmFrm.gameObject.AddComponent(itemClickCtrl);
+		// The frame gets one ItemClickCtrl, added on the first call. Removing the handler before
+		// adding it keeps that component at a single subscription, so one click sends one request.
+		if (ConfirmFrm.GetComponent<ItemClickCtrl>() == null) { ConfirmFrm.gameObject.AddComponent(itemClickCtrl); }
 		ItemClickCtrl component2 = ConfirmFrm.GetComponent<ItemClickCtrl>();
 		if (component2 != null)
 		{
@@ -642,7 +641,7 @@ public partial class GameMainControl : MonoBehaviour
 		}
 		if (gameObject != null)
 		{
-			gameObject.AddComponent(itemClickCtrl);
+			if (gameObject.GetComponent<ItemClickCtrl>() == null) { gameObject.AddComponent(itemClickCtrl); }
 			ItemClickCtrl component = gameObject.GetComponent<ItemClickCtrl>();
 			if (component != null)
 			{

@@ -927,11 +927,11 @@ public partial class GameMainControl : MonoBehaviour
         {
             panelPowerEquipItem.SetActive(true);
             Text txtAlert = GameObject.Find("lblPowerEquipMessage").GetComponent<Text>();
-            // Strengthening costs MakeCount + 1 元宝. An item with MakeCount 2 costs 3.
-            // PowerEquipSubmit checks the same amount.
-            txtAlert.text = "强化需要花费" + (temHumItems.MakeCount + 1) + "元宝";
             if (temHumItems != null)
             {
+                // Strengthening costs MakeCount + 1 元宝. An item with MakeCount 2 costs 3.
+                // PowerEquipSubmit checks the same amount.
+                txtAlert.text = "强化需要花费" + (temHumItems.MakeCount + 1) + "元宝";
                 Image imgIcon = GameObject.Find("imgPowerItem").GetComponent<Image>();
                 Sprite iconSpirte = null;
                 if (temHumItems.Items.Source >= 585)
@@ -955,6 +955,9 @@ public partial class GameMainControl : MonoBehaviour
     {
         Dropdown ddlPower = GameObject.Find("ddlPower").GetComponent<Dropdown>();
         Debug.Log("你选择了" + ddlPower.value);
+        // The request carries only the picked stat, so it is built on a copy and the bag item
+        // keeps its own stats.
+        temHumItems = ProtoBuf.Serializer.DeepClone(temHumItems);
         //修改物品信息
         #region 强化
         temHumItems.AC = 0;

@@ -346,7 +346,7 @@ public partial class GameMainControl : MonoBehaviour
                     if (GameSettings.humData.btJob == 2)
                     {
                         lblPetLife.text = PetLife + "/" + PetHp;
-                        SliderPetHp.value = 100 * (PetLife / PetHp);
+                        SliderPetHp.value = PetHp != 0 ? 100 * (PetLife / PetHp) : 0;
                     }
                     else
                     {
@@ -357,7 +357,8 @@ public partial class GameMainControl : MonoBehaviour
                 {
                     lblMonsterName.text = monsterName;
                     lblMonsterLife.text = MonsterLife + "/" + MonsterHp;
-                    SlidermonsterHp.value = 100 * (MonsterLife / MonsterHp);
+                    // Before and between fights MonsterHp is 0 and the bar shows empty.
+                    SlidermonsterHp.value = MonsterHp != 0 ? 100 * (MonsterLife / MonsterHp) : 0;
 
                     // A MonsterMaxMp of 0 means the monster has no mana, and the bar is disabled
                     // instead of dividing by zero.

@@ -22,25 +22,26 @@ namespace Components
             // The four random bytes become an int in platform byte order, so the result spans the
             // whole int range, negatives included.
             byte[] bytes = new byte[4];
-            RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
-            rng.GetBytes(bytes);
+            using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+            {
+                rng.GetBytes(bytes);
+            }
             return BitConverter.ToInt32(bytes, 0);
         }
 
         public static int Round(object r)
         {
-            // Only a boxed double takes the +0.5 branch. Float, int and the rest go through
-            // Convert.ToDecimal, and a null r or a non-convertible value throws. In both branches
-            // the cast truncates the one-decimal result. As a double, 2.3 becomes 2.8 and then 2,
-            // and 2.5 becomes 3.0 and then 3. As a decimal, 2.96 becomes 3.0 and then 3, and 2.5
-            // stays 2.5 and then becomes 2.
+            // A boxed double goes through Convert.ToDouble; float, int and the rest go through
+            // Convert.ToDecimal, and a null r or a non-convertible value throws. Both branches add
+            // 0.5 and the cast truncates the one-decimal result: 2.3 becomes 2.8 and then 2, and
+            // 2.5 becomes 3.0 and then 3.
             if(r.GetType()==typeof(double))
             {
                 return (int)Math.Round(Convert.ToDouble(r) + 0.5, 1, MidpointRounding.AwayFromZero);
             }
             else
             {
-                return (int)Math.Round(Convert.ToDecimal(r), 1, MidpointRounding.AwayFromZero);
+                return (int)Math.Round(Convert.ToDecimal(r) + 0.5m, 1, MidpointRounding.AwayFromZero);
             }
         }
 
@@ -55,9 +56,9 @@ namespace Components
             // A null list or an entry with null Items throws.
             foreach (HumItems humItem in humItems)
             {
-                // An item qualifies only with AC above 0 and StdMode 0 or 31. IfHasMPBottle
-                // applies the same test to Mac.
-                if (humItem.Items.AC > 0)
+                // An item qualifies only with a Count left, AC above 0 and StdMode 0 or 31.
+                // IfHasMPBottle applies the same test to Mac.
+                if (humItem.Count > 0 && humItem.Items.AC > 0)
                 {
                     if (humItem.Items.StdMode == 0 || humItem.Items.StdMode == 31)
                     {
@@ -77,7 +78,7 @@ namespace Components
         {
             foreach (HumItems humItem in humItems)
             {
-                if (humItem.Items.Mac > 0)
+                if (humItem.Count > 0 && humItem.Items.Mac > 0)
                 {
                     if (humItem.Items.StdMode == 0 || humItem.Items.StdMode == 31)
                     {

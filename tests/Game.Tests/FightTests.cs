@@ -61,6 +61,7 @@ namespace GameTests
                 s.Run("click btnEndFight");
                 Assert.Equal((true, false), (s.Active("btnStartFight"), s.Active("btnEndFight")));
                 s.Wait(6);
+                Assert.Equal((0f, 0f), (Get<UnityEngine.UI.Slider>(s, "SliderMonsterLife").value, Get<UnityEngine.UI.Slider>(s, "SliderPetLife").value));
                 Assert.Equal(2, s.Received("FightWithMonsterIOS").Count);
             }
         }

@@ -116,7 +116,7 @@ namespace GameTests
             Assert.Equal(3, potion.Count);
         }
 
-        /// <summary>The skeleton (250 HP) takes hits of 105 until it falls; then the hero is hit.</summary>
+        /// <summary>The skeleton (250 HP) takes hits of 105 less its AC 5 until it falls; then the hero is hit.</summary>
         [Fact]
         public void LivingSummonTakesTheMonstersHits()
         {
@@ -124,7 +124,17 @@ namespace GameTests
             Assert.Contains("召唤了<color=yellow>召唤骷髅</color>", fight[1].Message);
             List<FightMessage> turns = MonsterTurns(fight);
             Assert.All(turns.Take(3), m => Assert.Contains("骷髅精灵(召唤)", m.DefenserName));
-            Assert.Equal(new[] { 250, 145, 40, 1000, 895 }, turns.Take(5).Select(m => m.DefenserLife));
+            Assert.Equal(new[] { 250, 150, 50, 1000, 895 }, turns.Take(5).Select(m => m.DefenserLife));
+        }
+
+        /// <summary>Hit for 40 from 300, the hero heals itself for 20 (SC 20), and the monster's next hit finds 280.</summary>
+        [Fact]
+        public void HealOnSelfRaisesTheHpTheFightGoesOnWith()
+        {
+            List<FightMessage> fight = Fight(Hero(2, 300, dc: 0, mp: 50, sc: 20), Beast(100000, 40), new List<HumMagic> { Skill(2, "治愈术", 5) });
+            FightMessage heal = fight.First(m => m.Message.Contains("对自己使用了<color=yellow>治愈术</color>,增加血量<color=green>20</color>"));
+            Assert.Equal(280, heal.AttackerLife);
+            Assert.Equal(280, fight[fight.IndexOf(heal) + 1].DefenserLife);
         }
 
         [Fact]

@@ -10,16 +10,18 @@ namespace GameTests
     {
         static HumItems Item(int itemId, int stdMode, int ac = 0, int mac = 0)
         {
-            return new HumItems { Items = new Items { ItemID = itemId, StdMode = stdMode, AC = ac, Mac = mac } };
+            return new HumItems { Count = 1, Items = new Items { ItemID = itemId, StdMode = stdMode, AC = ac, Mac = mac } };
         }
 
         [Fact]
-        public void PotionsNeedTheirPowerAndAPotionKind()
+        public void PotionsNeedTheirPowerAPotionKindAndOneLeft()
         {
             var hpOfWrongKind = Item(1, 5, ac: 30);
             var hp = Item(2, 31, ac: 30);
             var mp = Item(3, 0, mac: 20);
-            var bag = new List<HumItems> { hpOfWrongKind, mp, hp };
+            var drunk = Item(4, 0, ac: 30, mac: 20);
+            drunk.Count = 0;
+            var bag = new List<HumItems> { drunk, hpOfWrongKind, mp, hp };
             Assert.Same(hp, GameData.IfHasHPBottle(bag));
             Assert.Same(mp, GameData.IfHasMPBottle(bag));
             Assert.Null(GameData.IfHasMPBottle(new List<HumItems> { hp }));

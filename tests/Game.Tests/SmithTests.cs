@@ -167,6 +167,8 @@ namespace GameTests
                 s.Run("click btnPowerWeapone");
                 Assert.Equal("你的元宝不够！", s.Text("lblPowerEquipMessage"));
                 Assert.False(s.Active("ConfirmTips"));
+                HumItems necklace = GameSettings.humPackageList.Find(i => i.Idx == "8");
+                Assert.Equal((0, 1, 1), (necklace.AC, necklace.DC, necklace.Luck));
             }
         }
     }
