@@ -119,14 +119,14 @@ public class GameLocationLogic
             fightList.Add(fightMsg);
 
             int round = 0;
-            int tempRound = 0;
+            int passCount = 0;
             do
             {
                 // The cap counts passes, not full rounds: 50 passes are 25 hero turns and 25
                 // monster turns. If it stops the fight with both sides alive, neither the win nor
                 // the loss message below is added.
-                if (tempRound == 50) { break; }
-                tempRound++;
+                if (passCount == 50) { break; }
+                passCount++;
                 // Turns alternate on the parity of round, hero first. Each branch raises round
                 // once, so a paralysed turn still hands over.
                 if (round % 2 == 0)
@@ -542,12 +542,11 @@ public class GameLocationLogic
         bool isCall = false;
         bool isCallMoonSprite = false;
         bool isHell = false;
-        bool isSummonPlantOrFire = false;
-        bool isAtMp = false;
-        bool isAtHp = false;
+        bool isSummonSkeleton = false;
+        bool isMacBuff = false;
+        bool isScBuff = false;
         bool isPoison = false;
-        bool isUsePoison = false;
-        bool isUseMagicShield = false;
+        bool isAcBuff = false;
 
         HumData humData = GameSettings.humData;
         #region -魔戒状态-
@@ -580,18 +579,18 @@ public class GameLocationLogic
 
                 // The cast gives null for a monster. Because !updateMagicLevel is tested first,
                 // the pet is only read when the caller passes false.
-                PlayerObject tempObj = targetActor as PlayerObject;
-                if (!updateMagicLevel && targetActor.hasCallOn && tempObj.Pet.Ability.Hp > 0)
+                PlayerObject targetPlayer = targetActor as PlayerObject;
+                if (!updateMagicLevel && targetActor.hasCallOn && targetPlayer.Pet.Ability.Hp > 0)
                 {
-                    tempObj.Pet.Ability.Hp -= humFightMessage.AttackDemage;
-                    if (tempObj.Pet.Ability.Hp <= 0)
-                        tempObj.Pet.Ability.Hp = 0;
-                    humFightMessage.Message = "<color=green>" + humActor.name + "</color>对<color=red>" + tempObj.Pet.name + "</color>使用了" + humFightMessage.SkillName + ",造成了<color=red>" + humFightMessage.AttackDemage + "</color>点伤害！";
+                    targetPlayer.Pet.Ability.Hp -= humFightMessage.AttackDemage;
+                    if (targetPlayer.Pet.Ability.Hp <= 0)
+                        targetPlayer.Pet.Ability.Hp = 0;
+                    humFightMessage.Message = "<color=green>" + humActor.name + "</color>对<color=red>" + targetPlayer.Pet.name + "</color>使用了" + humFightMessage.SkillName + ",造成了<color=red>" + humFightMessage.AttackDemage + "</color>点伤害！";
                     if (humActor.IsHasMabi && !humActor.MaBiIsOnCD && GameData.r.Next(-1, 3) == 0)
                     {
                         humActor.MaBiCD = 6;
                         targetActor.hasMabiDebuff = true;
-                        humFightMessage.Message += "<color=green>" + humActor.name + "</color>的【麻痹戒指】效果发动,对<color=red>" + tempObj.Pet.name + "</color>使用了麻痹效果！";
+                        humFightMessage.Message += "<color=green>" + humActor.name + "</color>的【麻痹戒指】效果发动,对<color=red>" + targetPlayer.Pet.name + "</color>使用了麻痹效果！";
                     }
                 }
                 else
@@ -610,7 +609,7 @@ public class GameLocationLogic
             {
                 #region -Buffer技能-
                 #region -战士-
-                if (humActor.HumData.btJob == 1)
+                if (humActor.HumData.btJob == (byte)JobTypeEnums.Wizard)
                 {
                     bool isSkill = false;
                     HumMagic humMagic = null;
@@ -650,7 +649,6 @@ public class GameLocationLogic
                                 humFightMessage.Message = "<color=green>" + humActor.name + "</color>使用了<color=yellow>" + humFightMessage.SkillName + "技能</color>！";
                                 humActor.usedMagicShield = true;
                                 humActor.MagicShieldCD--;
-                                isUseMagicShield = true;
                             }
                             else
                             {
@@ -658,7 +656,6 @@ public class GameLocationLogic
                                 // text is blanked.
                                 humActor.hasMagicShieldOn = false;
                                 humActor.usedMagicShield = false;
-                                isUseMagicShield = false;
                                 humFightMessage.SkillName = string.Empty;
                                 humFightMessage.Message = string.Empty;
                             }
@@ -669,95 +666,94 @@ public class GameLocationLogic
                 #endregion
 
                 #region -法師-
-                if (humActor.HumData.btJob == 2)
+                if (humActor.HumData.btJob == (byte)JobTypeEnums.Taos)
                 {
                     #region -技能判断-
-                    HumMagic callHuman = null;
-                    HumMagic callDown = null;
-                    HumMagic fireDown = null;
-                    HumMagic poisonDown = null;
-                    HumMagic windDown = null;
-                    HumMagic plusSc = null;
+                    HumMagic summonMagic = null;
+                    HumMagic healMagic = null;
+                    HumMagic acBuffMagic = null;
+                    HumMagic poisonMagic = null;
+                    HumMagic macBuffMagic = null;
+                    HumMagic scBuffMagic = null;
 
                     if (humActor.MagicList != null && humActor.MagicList.Count > 0)
                     {
                         // The list is scanned in full, so when several summon skills are known,
-                        // the last one in MagicList supplies callHuman's level check and cost.
+                        // the last one in MagicList supplies summonMagic's level check and cost.
                         foreach (HumMagic magicTemp in humActor.MagicList)
                         {
                             if (magicTemp.MagicID == 17)
                             {
-                                isSummonPlantOrFire = true;
+                                isSummonSkeleton = true;
                                 humActor.IsHasSummon = true;
-                                callHuman = magicTemp;
+                                summonMagic = magicTemp;
                             }
                             if (magicTemp.MagicID == 30)
                             {
                                 isCall = true;
                                 humActor.IsHasCallBeast = true;
-                                callHuman = magicTemp;
+                                summonMagic = magicTemp;
                             }
                             if (magicTemp.MagicID == 72)
                             {
                                 isCallMoonSprite = true;
                                 humActor.IsHasCallMoonSprite = true;
-                                callHuman = magicTemp;
+                                summonMagic = magicTemp;
                             }
                             if (magicTemp.MagicID == 2 || magicTemp.MagicID == 29)
                             {
                                 isHell = true;
-                                callDown = magicTemp;
+                                healMagic = magicTemp;
                             }
                             if (magicTemp.MagicID == 6 || magicTemp.MagicID == 38)
                             {
                                 isPoison = true;
-                                poisonDown = magicTemp;
+                                poisonMagic = magicTemp;
                             }
                             if (magicTemp.MagicID == 15)
                             {
-                                isUsePoison = true;
-                                fireDown = magicTemp;
+                                isAcBuff = true;
+                                acBuffMagic = magicTemp;
                             }
                             if (magicTemp.MagicID == 14)
                             {
-                                isAtMp = true;
-                                windDown = magicTemp;
+                                isMacBuff = true;
+                                macBuffMagic = magicTemp;
                             }
                             if (magicTemp.MagicID == 4)
                             {
-                                isAtHp = true;
-                                plusSc = magicTemp;
+                                isScBuff = true;
+                                scBuffMagic = magicTemp;
                             }
                         }
                         // The beast summon overrides the skeleton one.
                         if (isCall)
                         {
-                            isSummonPlantOrFire = false;
+                            isSummonSkeleton = false;
                             humActor.IsHasSummon = false;
                         }
                         #region -使用技能概率逻辑-
                         //召唤
                         #region --召唤月灵,神兽,系统只会使用一种怪兽--
-                        if (isCall || isSummonPlantOrFire || isCallMoonSprite)
+                        if (isCall || isSummonSkeleton || isCallMoonSprite)
                         {
                             // Only one summon at a time: nothing is cast while hasCallOn is set.
-                            if (callHuman.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasCallOn)
+                            if (summonMagic.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasCallOn)
                             {
-                                humActor.usingMagic = callHuman;
-                                humFightMessage.SkillName = callHuman.MagicInfo.MagicName;
+                                humActor.usingMagic = summonMagic;
+                                humFightMessage.SkillName = summonMagic.MagicInfo.MagicName;
                                 humFightMessage.Message = "<color=green>" + humActor.name + "</color>召唤了<color=yellow>" + humFightMessage.SkillName + "</color>！";
-                                long upMp = callHuman.MagicInfo.DefSpell + humActor.AttackDir_GetMagicSpell(callHuman);
+                                long needSpell = summonMagic.MagicInfo.DefSpell + humActor.AttackDir_GetMagicSpell(summonMagic);
 
-                                if (humActor.Ability.Mp >= upMp)
+                                if (humActor.Ability.Mp >= needSpell)
                                 {
-                                    humActor.DamageSpell(upMp);
+                                    humActor.DamageSpell(needSpell);
                                     humActor.hasCallOn = true;
                                     humActor.LastCallStart = DateTime.Now;
                                     #region -本地持久化技能等级-
                                     if (updateMagicLevel)
-                                        GameData.UpdateHumMagicTrainPoint(callHuman);
+                                        GameData.UpdateHumMagicTrainPoint(summonMagic);
                                     #endregion
-                                    isUseMagicShield = true;
                                     //召唤怪物
                                     Monster mon = new Monster();
                                     int hp = 0;
@@ -768,7 +764,7 @@ public class GameLocationLogic
                                     // Convert.ToInt32 rounds halves to even: MaxSc 25 gives 2.5,
                                     // so the bonus is 2 here and 4 below. When several flags are
                                     // set, the later block overwrites the earlier.
-                                    if (isSummonPlantOrFire)
+                                    if (isSummonSkeleton)
                                     {
                                         mon = GameData.GetMonster("骷髅精灵");
                                         hp = mon.HP + humActor.Ability.MaxSc * 2;
@@ -817,19 +813,18 @@ public class GameLocationLogic
                                 else
                                 {
                                     humActor.hasCallOn = false;
-                                    isUseMagicShield = false;
                                 }
                             }
                         }
                         #endregion
                         //治愈术
-                        if (isHell && callDown.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.HellIsOnCD)
+                        if (isHell && healMagic.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.HellIsOnCD)
                         {
-                            humFightMessage.SkillName = callDown.MagicInfo.MagicName;
-                            long needSpell = callDown.MagicInfo.Spell;
+                            humFightMessage.SkillName = healMagic.MagicInfo.MagicName;
+                            long needSpell = healMagic.MagicInfo.Spell;
                             if (humActor.Ability.Mp >= needSpell)
                             {
-                                int power = humActor.GetMagicPower(humActor.GetMagicMPow(callDown), callDown);
+                                int power = humActor.GetMagicPower(humActor.GetMagicMPow(healMagic), healMagic);
                                 #region --召唤怪物--
                                 if (humActor.Pet != null && humActor.Pet.Ability.Hp < humActor.Pet.Ability.MaxHp && humActor.Pet.Ability.Hp > 0)
                                 {
@@ -837,7 +832,7 @@ public class GameLocationLogic
                                     humActor.DamageSpell(needSpell);
                                     #region -本地持久化技能等级-
                                     if (updateMagicLevel)
-                                        GameData.UpdateHumMagicTrainPoint(callDown);
+                                        GameData.UpdateHumMagicTrainPoint(healMagic);
                                     #endregion
                                     humActor.Pet.Ability.Hp += power;
                                     if (humActor.Pet.Ability.Hp > humActor.Pet.Ability.MaxHp) { humActor.Pet.Ability.Hp = humActor.Pet.Ability.MaxHp; }
@@ -851,7 +846,7 @@ public class GameLocationLogic
                                     humActor.DamageSpell(needSpell);
                                     #region -本地持久化技能等级-
                                     if (updateMagicLevel)
-                                        GameData.UpdateHumMagicTrainPoint(callDown);
+                                        GameData.UpdateHumMagicTrainPoint(healMagic);
                                     #endregion
                                     humHp += power;
                                     if (humHp > humActor.Ability.MaxHp) { humHp = humActor.Ability.MaxHp; }
@@ -861,10 +856,10 @@ public class GameLocationLogic
                             }
                         }
                         //施毒术
-                        if (isPoison && poisonDown.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.PoisonIsOnCD && targetActor != null && targetActor.Ability.Hp > 0)
+                        if (isPoison && poisonMagic.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.PoisonIsOnCD && targetActor != null && targetActor.Ability.Hp > 0)
                         {
-                            humFightMessage.SkillName = poisonDown.MagicInfo.MagicName;
-                            long needSpell = poisonDown.MagicInfo.Spell;
+                            humFightMessage.SkillName = poisonMagic.MagicInfo.MagicName;
+                            long needSpell = poisonMagic.MagicInfo.Spell;
                             if (humActor.Ability.Mp >= needSpell)
                             {
                                 humFightMessage.Message += "<color=green>" + humActor.name + "</color>对<color=red>" + targetActor.name + "</color>使用了<color=yellow>" + humFightMessage.SkillName + "</color>,";
@@ -872,11 +867,11 @@ public class GameLocationLogic
                                 humActor.DamageSpell(needSpell);
                                 #region -本地持久化技能等级-
                                 if (updateMagicLevel)
-                                    GameData.UpdateHumMagicTrainPoint(poisonDown);
+                                    GameData.UpdateHumMagicTrainPoint(poisonMagic);
                                 #endregion
                                 // Integer division: level 2 and MaxSc 30 give 5 + 2 + 3 = 10 HP
                                 // per tick, which the target then takes 7 times.
-                                int poisonNum = 5 + poisonDown.Level + humActor.Ability.MaxSc / 10;
+                                int poisonNum = 5 + poisonMagic.Level + humActor.Ability.MaxSc / 10;
                                 targetActor.hasPoisonDebuff = true;
                                 targetActor.PoisonDebuffCD = 6;
                                 targetActor.poisonDebuffNum = poisonNum;
@@ -884,21 +879,21 @@ public class GameLocationLogic
                             }
                         }
                         //机强术
-                        if (isAtHp && plusSc.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasScBuffer && humData.SCTime < DateTime.Now)
+                        if (isScBuff && scBuffMagic.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasScBuffer && humData.SCTime < DateTime.Now)
                         {
-                            humFightMessage.SkillName = plusSc.MagicInfo.MagicName;
+                            humFightMessage.SkillName = scBuffMagic.MagicInfo.MagicName;
                             humFightMessage.Message += "<color=green>" + humActor.name + "</color>使用了<color=yellow>" + humFightMessage.SkillName + "</color>,";
-                            long needSpell = plusSc.MagicInfo.Spell;
+                            long needSpell = scBuffMagic.MagicInfo.Spell;
                             if (humActor.Ability.Mp >= needSpell)
                             {
                                 humActor.hasScBuffer = true;
                                 humActor.DamageSpell(needSpell);
                                 #region -本地持久化技能等级-
                                 if (updateMagicLevel)
-                                    GameData.UpdateHumMagicTrainPoint(plusSc);
+                                    GameData.UpdateHumMagicTrainPoint(scBuffMagic);
                                 #endregion
                                 // Level 0 gives +1; level 3 gives +4.
-                                int plus = 1 + plusSc.Level;
+                                int plus = 1 + scBuffMagic.Level;
                                 humActor.scBufferNum = plus;
                                 humFightMessage.Message += "增加道术<color=green>" + plus + "</color>点。";
                                 humData.AddSc = plus;
@@ -909,26 +904,26 @@ public class GameLocationLogic
 
                                 HumMagicIndex hmi = new HumMagicIndex();
                                 hmi.HumIdx = humData.nIdx;
-                                hmi.MagicID = plusSc.MagicID;
+                                hmi.MagicID = scBuffMagic.MagicID;
                                 GameData.UseSCSkill(hmi);
                             }
                         }
-                        if (isAtMp && windDown.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasMacBuffer && humData.MACTime < DateTime.Now)
+                        if (isMacBuff && macBuffMagic.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasMacBuffer && humData.MACTime < DateTime.Now)
                         {
-                            humFightMessage.SkillName = windDown.MagicInfo.MagicName;
+                            humFightMessage.SkillName = macBuffMagic.MagicInfo.MagicName;
                             humFightMessage.Message += "<color=green>" + humActor.name + "</color>使用了<color=yellow>" + humFightMessage.SkillName + "</color>,";
-                            long needSpell = windDown.MagicInfo.Spell;
+                            long needSpell = macBuffMagic.MagicInfo.Spell;
                             if (humActor.Ability.Mp >= needSpell)
                             {
                                 humActor.hasMacBuffer = true;
                                 humActor.DamageSpell(needSpell);
                                 #region -本地持久化技能等级-
                                 if (updateMagicLevel)
-                                    GameData.UpdateHumMagicTrainPoint(windDown);
+                                    GameData.UpdateHumMagicTrainPoint(macBuffMagic);
                                 #endregion
                                 // Level 3 gives 8 + 3 = 11. A summon that already exists gets the
                                 // bonus added to its MaxMac.
-                                int plus = 8 + windDown.Level;
+                                int plus = 8 + macBuffMagic.Level;
                                 humActor.macBufferNum = plus;
                                 if (humActor.Pet != null)
                                 {
@@ -944,26 +939,26 @@ public class GameLocationLogic
 
                                 HumMagicIndex hmi = new HumMagicIndex();
                                 hmi.HumIdx = humData.nIdx;
-                                hmi.MagicID = windDown.MagicID;
+                                hmi.MagicID = macBuffMagic.MagicID;
                                 GameData.UseMacSkill(hmi);
                             }
                         }
-                        if (isUsePoison && fireDown.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasAcBuffer && humData.ACTime < DateTime.Now)
+                        if (isAcBuff && acBuffMagic.MagicInfo.NeedL1 <= humActor.HumData.ablility.Level && !humActor.hasAcBuffer && humData.ACTime < DateTime.Now)
                         {
-                            humFightMessage.SkillName = fireDown.MagicInfo.MagicName;
+                            humFightMessage.SkillName = acBuffMagic.MagicInfo.MagicName;
                             humFightMessage.Message += "<color=green>" + humActor.name + "</color>使用了<color=yellow>" + humFightMessage.SkillName + "</color>,";
-                            long needSpell = fireDown.MagicInfo.Spell;
+                            long needSpell = acBuffMagic.MagicInfo.Spell;
                             if (humActor.Ability.Mp >= needSpell)
                             {
                                 humActor.hasAcBuffer = true;
                                 humActor.DamageSpell(needSpell);
                                 #region -本地持久化技能等级-
                                 if (updateMagicLevel)
-                                    GameData.UpdateHumMagicTrainPoint(fireDown);
+                                    GameData.UpdateHumMagicTrainPoint(acBuffMagic);
                                 #endregion
                                 // The same 8 plus level as the magic-defence buff, also added to
                                 // an existing summon's MaxAc.
-                                int plus = 8 + fireDown.Level;
+                                int plus = 8 + acBuffMagic.Level;
                                 humActor.acBufferNum = plus;
                                 if (humActor.Pet != null)
                                 {
@@ -979,7 +974,7 @@ public class GameLocationLogic
 
                                 HumMagicIndex hmi = new HumMagicIndex();
                                 hmi.HumIdx = humData.nIdx;
-                                hmi.MagicID = fireDown.MagicID;
+                                hmi.MagicID = acBuffMagic.MagicID;
                                 GameData.UseACSkill(hmi);
                             }
                         }
@@ -1000,24 +995,24 @@ public class GameLocationLogic
                     // btJob 0 picks any known skill, buff and summon IDs included. Other jobs draw
                     // only from skills outside the IDs handled above, and fall back to a physical
                     // attack when none are left.
-                    if (humActor.HumData.btJob == 0)
+                    if (humActor.HumData.btJob == (byte)JobTypeEnums.Warrior)
                     {
                         attackMagic = humActor.MagicList[index];
                     }
                     else
                     {
-                        List<HumMagic> tempList = new List<HumMagic>();
+                        List<HumMagic> attackMagics = new List<HumMagic>();
                         foreach (HumMagic magic in humActor.MagicList)
                         {
                             if (magic.MagicID != 4 && magic.MagicID != 2 && magic.MagicID != 6 && magic.MagicID != 38 && magic.MagicID != 14 && magic.MagicID != 15 && magic.MagicID != 17 && magic.MagicID != 30 && magic.MagicID != 31 && magic.MagicID != 66 && magic.MagicID != 72 && magic.MagicID != 29)
                             {
-                                tempList.Add(magic);
+                                attackMagics.Add(magic);
                             }
                         }
-                        if (tempList.Count > 0)
+                        if (attackMagics.Count > 0)
                         {
-                            index = GameData.r.Next(0, tempList.Count);
-                            attackMagic = tempList[index];
+                            index = GameData.r.Next(0, attackMagics.Count);
+                            attackMagic = attackMagics[index];
                         }
                     }
                     #region -技能判断-
@@ -1043,10 +1038,10 @@ public class GameLocationLogic
                                 {
                                     // Burn: level 3 and MaxMc 42 give 5 + 3 + 4 = 12 per tick, for
                                     // 7 ticks.
-                                    int poisonNum = 5 + attackMagic.Level + humActor.Ability.MaxMc / 10;
+                                    int fireNum = 5 + attackMagic.Level + humActor.Ability.MaxMc / 10;
                                     targetPlayer.Pet.hasFireDebuff = true;
                                     targetPlayer.Pet.FireDebuffCD = 6;
-                                    targetPlayer.Pet.fireDebuffNum = poisonNum;
+                                    targetPlayer.Pet.fireDebuffNum = fireNum;
                                 }
                             }
                             else
@@ -1054,10 +1049,10 @@ public class GameLocationLogic
                                 humFightMessage.AttackDemage = humActor.Attack(targetActor, (AttackTypeEnums)attackMagic.MagicID);
                                 if (attackMagic.MagicID == 22)//火墙
                                 {
-                                    int poisonNum = 5 + attackMagic.Level + humActor.Ability.MaxMc / 10;
+                                    int fireNum = 5 + attackMagic.Level + humActor.Ability.MaxMc / 10;
                                     targetActor.hasFireDebuff = true;
                                     targetActor.FireDebuffCD = 6;
-                                    targetActor.fireDebuffNum = poisonNum;
+                                    targetActor.fireDebuffNum = fireNum;
                                 }
                             }
                         }
@@ -1137,26 +1132,26 @@ public class GameLocationLogic
         if (targetHp > 0 && humActor.hasCallOn && humActor.Pet.Ability.Hp > 0)
         {
             FightMessage petFightMessage = new FightMessage();
-            MonsterObject tempMonPet = humActor.Pet;
-            if (isSummonPlantOrFire)
+            MonsterObject pet = humActor.Pet;
+            if (isSummonSkeleton)
                 petFightMessage.SkillName = "<color=yellow>物理攻击</color>";
             if (isCall)
                 petFightMessage.SkillName = "<color=yellow>神兽怒火</color>";
             if (isCallMoonSprite)
                 petFightMessage.SkillName = "<color=yellow>月灵之击</color>";
-            petFightMessage.AttackDemage = tempMonPet.Attack(targetActor, AttackTypeEnums.Normal);
+            petFightMessage.AttackDemage = pet.Attack(targetActor, AttackTypeEnums.Normal);
             targetHp -= petFightMessage.AttackDemage;
             if (targetHp < 0)
                 targetHp = 0;
-            petFightMessage.AttackerLife = tempMonPet.Ability.Hp;
-            petFightMessage.AttackerMp = tempMonPet.Ability.Mp;
-            petFightMessage.AttackerName = "<color=blue>" + tempMonPet.MonsterData.Name + "(召唤)</color>";
+            petFightMessage.AttackerLife = pet.Ability.Hp;
+            petFightMessage.AttackerMp = pet.Ability.Mp;
+            petFightMessage.AttackerName = "<color=blue>" + pet.MonsterData.Name + "(召唤)</color>";
             petFightMessage.DefenserLife = targetHp;
             petFightMessage.DefenserMp = targetMp;
             petFightMessage.DefenserName = "<color=white>" + targetActor.name + "</color>";
             targetMp = targetActor.Ability.Mp;
 
-            petFightMessage.Message = "<color=blue>" + tempMonPet.MonsterData.Name + "(召唤)</color>对<color=white>" + targetActor.name + "</color>使用了" + petFightMessage.SkillName + "!造成了<color=red>" + petFightMessage.AttackDemage + "</color>点伤害！";
+            petFightMessage.Message = "<color=blue>" + pet.MonsterData.Name + "(召唤)</color>对<color=white>" + targetActor.name + "</color>使用了" + petFightMessage.SkillName + "!造成了<color=red>" + petFightMessage.AttackDemage + "</color>点伤害！";
             fightMessageList.Add(petFightMessage);
         }
         #endregion

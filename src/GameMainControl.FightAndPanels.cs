@@ -91,9 +91,9 @@ public partial class GameMainControl : MonoBehaviour {
             StopAllCoroutines();
             StopCoroutine(ShowFightMessage());
             lblMessage.text      = string.Empty;
-            MonsterHp            = 0;
+            MonsterMaxHp            = 0;
             MonsterLife          = 0;
-            PetHp                = 0;
+            PetMaxHp                = 0;
             PetLife              = 0;
             PetMp                = 0;
             MonsterMaxMp         = 0;
@@ -130,20 +130,19 @@ public partial class GameMainControl : MonoBehaviour {
     private void OnGetTopHumDataEventCallback(EventBase eb) {
         Debug.Log("获取排行榜数据");
         var topLevelList = GameObject.Find("PanelTopLevelItemList");
-        var y1           = topLevelList.GetComponent<RectTransform>().sizeDelta.y;
         // Destroy takes effect at the end of the frame, so the old rows still exist while the new
         // ones are added below.
         foreach (Transform child in topLevelList.transform) Destroy(child.gameObject);
         
         if (GameSettings.topLevelHumData != null)
             foreach (var data in GameSettings.topLevelHumData) {
-                var obj = Instantiate(JJCItemSources);
+                var row = Instantiate(JJCItemSources);
                 // Setting parent keeps the world transform, so the scale is reset to 1 right after
                 // re-parenting.
-                obj.transform.parent = topLevelList.transform;
-                var y2 = obj.GetComponent<RectTransform>();
-                y2.transform.localScale = new Vector3(1, 1, 1);
-                foreach (Transform child in obj.transform) {
+                row.transform.parent = topLevelList.transform;
+                var rect = row.GetComponent<RectTransform>();
+                rect.transform.localScale = new Vector3(1, 1, 1);
+                foreach (Transform child in row.transform) {
                     if (child.gameObject.name == "HumName")
                         child.gameObject.GetComponent<Text>().text = string.Empty + data.sChrName +" VIP "+GetVipLevel(data.nBindGold);
                     if (child.gameObject.name == "HumPKPoint") child.gameObject.GetComponent<Text>().text = "等级：" + data.ablility.Level;
@@ -180,7 +179,7 @@ public partial class GameMainControl : MonoBehaviour {
                             child.gameObject.SetActive(true);
                             // The rows are new instances on every rebuild, so each button gets one
                             // click handler with the character name as sender.
-                            child.gameObject.AddComponent(itemClickCtrl);
+                            child.gameObject.AddComponent(itemClickCtrlType);
                             var clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                             clickCtrl.sender         = data.sChrName;
                             clickCtrl.ItemClickEvent += topLevelitemClick_ItemClickEvent;
@@ -337,20 +336,19 @@ public partial class GameMainControl : MonoBehaviour {
     /// <param name="eb"></param>
     private void OnGetSkillListEventCallback(EventBase eb) {
         Debug.Log("获取技能数据");
-        var topLevelList = GameObject.Find("PanelSkillItemList");
+        var skillList = GameObject.Find("PanelSkillItemList");
         // GameObject.Find does not return inactive objects, so a reply that arrives while the
         // skill panel is closed rebuilds nothing.
-        if (topLevelList == null) return;
-        var y1 = topLevelList.GetComponent<RectTransform>().sizeDelta.y;
-        foreach (Transform child in topLevelList.transform) Destroy(child.gameObject);
+        if (skillList == null) return;
+        foreach (Transform child in skillList.transform) Destroy(child.gameObject);
 
         if (GameSettings.humSkillList != null)
             foreach (var data in GameSettings.humSkillList) {
-                var obj = Instantiate(skillItemSources);
-                obj.transform.parent = topLevelList.transform;
-                var y2 = obj.GetComponent<RectTransform>();
-                y2.transform.localScale = new Vector3(1, 1, 1);
-                foreach (Transform child in obj.transform) {
+                var row = Instantiate(skillItemSources);
+                row.transform.parent = skillList.transform;
+                var rect = row.GetComponent<RectTransform>();
+                rect.transform.localScale = new Vector3(1, 1, 1);
+                foreach (Transform child in row.transform) {
                     if (child.gameObject.name == "SkillName") child.gameObject.GetComponent<Text>().text=("技能："+data.MagicInfo.MagicName);
 
                     if (child.gameObject.name == "SkillLevel") {
@@ -389,7 +387,7 @@ public partial class GameMainControl : MonoBehaviour {
                     if (child.gameObject.name == "Toggle"){
                         // IsInUse is 1 for an enabled skill; any other value shows the toggle off.
                         child.gameObject.GetComponent<Toggle>().isOn = data.IsInUse == 1 ? true : false;
-                        child.gameObject.AddComponent(itemClickCtrl);
+                        child.gameObject.AddComponent(itemClickCtrlType);
                         var clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                         clickCtrl.sender         = data;
                         clickCtrl.ItemClickEvent += skillitemClick_ItemClickEvent;
@@ -475,20 +473,19 @@ public partial class GameMainControl : MonoBehaviour {
     /// <param name="eb"></param>
     private void OnGetJJCListEventCallback(EventBase eb) {
         Debug.Log("获取竞技场数据");
-        var topLevelList = GameObject.Find("PanelJJCItemList");
-        if (topLevelList == null) return;
-        var y1 = topLevelList.GetComponent<RectTransform>().sizeDelta.y;
-        foreach (Transform child in topLevelList.transform) Destroy(child.gameObject);
+        var jjcList = GameObject.Find("PanelJJCItemList");
+        if (jjcList == null) return;
+        foreach (Transform child in jjcList.transform) Destroy(child.gameObject);
 
         // The arena list reads the same topLevelHumData field as the rankings, so it shows
         // whichever list the server filled last.
         if (GameSettings.topLevelHumData != null)
             foreach (var data in GameSettings.topLevelHumData) {
-                var obj = Instantiate(JJCItemSources);
-                obj.transform.parent = topLevelList.transform;
-                var y2 = obj.GetComponent<RectTransform>();
-                y2.transform.localScale = new Vector3(1, 1, 1);
-                foreach (Transform child in obj.transform) {
+                var row = Instantiate(JJCItemSources);
+                row.transform.parent = jjcList.transform;
+                var rect = row.GetComponent<RectTransform>();
+                rect.transform.localScale = new Vector3(1, 1, 1);
+                foreach (Transform child in row.transform) {
                     if (child.gameObject.name == "HumName")
                         child.gameObject.GetComponent<Text>().text = string.Empty + data.sChrName + " 等级:" + data.ablility.Level;
                     if (child.gameObject.name == "HumPKPoint") child.gameObject.GetComponent<Text>().text = "天梯分：" + data.nPKPoint;
@@ -518,7 +515,7 @@ public partial class GameMainControl : MonoBehaviour {
                             child.gameObject.SetActive(false);
                         else {
                             child.gameObject.SetActive(true);
-                            child.gameObject.AddComponent(itemClickCtrl);
+                            child.gameObject.AddComponent(itemClickCtrlType);
                             var clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                             clickCtrl.sender         = data.sChrName;
                             clickCtrl.ItemClickEvent += jjcitemClick_ItemClickEvent;
@@ -544,9 +541,9 @@ public partial class GameMainControl : MonoBehaviour {
             StopAllCoroutines();
             StopCoroutine(ShowFightMessage());
             lblMessage.text      = string.Empty;
-            MonsterHp            = 0;
+            MonsterMaxHp            = 0;
             MonsterLife          = 0;
-            PetHp                = 0;
+            PetMaxHp                = 0;
             PetLife              = 0;
             PetMp                = 0;
             MonsterMaxMp         = 0;
@@ -583,14 +580,14 @@ public partial class GameMainControl : MonoBehaviour {
     /// 获取广播
     /// </summary>
     /// <param name="eb"></param>
-    void OnOnGetBroadCastMassageCallback(EventBase eb) {
+    void OnGetBroadCastMessageCallback(EventBase eb) {
         // Broadcasts that mention this character or the arena are not shown in the top line.
         if (!eb.eventValue.ToString().Contains(GameSettings.sCharName) &&!eb.eventValue.ToString().Contains("竞技场"))
         {
-            int fight = GameSettings.humData.TotalFightCount;
-            if (fight <0)
+            int fightCount = GameSettings.humData.TotalFightCount;
+            if (fightCount <0)
             {
-                fight = 0;
+                fightCount = 0;
             }
             //顶行滚动
             if (lblBroadCastMessage != null)
@@ -599,8 +596,8 @@ public partial class GameMainControl : MonoBehaviour {
                 // added. For example, the fifth message leaves one line. So at most 4 lines are
                 // ever shown.
                 string[] separator ={ "\n" };
-                string[] value = lblBroadCastMessage.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-                if (value.Length >= 4)
+                string[] lines = lblBroadCastMessage.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+                if (lines.Length >= 4)
                 {
                     lblBroadCastMessage.text =string.Empty;
                 }
@@ -704,18 +701,18 @@ public partial class GameMainControl : MonoBehaviour {
     public void MakeItem() {
         var makeImage = GameObject.Find("imgMakeItem");
         //获取武器item 锁定主手武器（StoreWhere=8）
-        bool hasPhone = false;
+        bool hasWeapon = false;
         HumItems weaphoneItems = null;
         // The main-hand weapon is the first dress item with StoreWhere 8; only that item can be
         // forged.
         foreach (var dress in GameSettings.humDressList) {
             if (dress.StoreWhere == 8) {
                 weaphoneItems = dress;
-                hasPhone      = true;
+                hasWeapon     = true;
                 break;
             }
         }
-        if (hasPhone) {
+        if (hasWeapon) {
             makeImage.GetComponent<Image>().sprite = GetSpriteResources("" + weaphoneItems.Items.Source, "Items");
             // The gold check scales with past forgings: 100000 × (MakeCount + 1). For example,
             // MakeCount 2 needs 300000 gold. This only checks the amount; nothing is deducted
@@ -822,10 +819,10 @@ public partial class GameMainControl : MonoBehaviour {
         if (checkBook.isOn) indexStr += "-4,";
         indexStr = indexStr.TrimEnd(',');
         if (indexStr.Length == 0) indexStr = "-1";
-        var item = new HumDataIndex();
-        item.nIdx      = GameSettings.humDataIdx;
-        item.sChrName = indexStr;
-        Game.SendMessage(Operations.AutoSellItems(item));
+        var index = new HumDataIndex();
+        index.nIdx      = GameSettings.humDataIdx;
+        index.sChrName = indexStr;
+        Game.SendMessage(Operations.AutoSellItems(index));
     }
     /// <summary>
     /// 显示vip

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using Components.Entities;
+using Components.Enumerations;
 using System;
 using System.Collections.Generic;
 using SimpleFramework;
@@ -58,7 +59,7 @@ public partial class GameMainControl : MonoBehaviour
                 // monster's maximums, and the attacker's become the player's.
                 if (seq == 0)
                 {
-                    MonsterHp = fm.DefenserLife;
+                    MonsterMaxHp = fm.DefenserLife;
                     MonsterMp = fm.DefenserMp;
                     MonsterMaxMp = fm.DefenserMp;
                     monsterName = fm.DefenserName;
@@ -74,11 +75,11 @@ public partial class GameMainControl : MonoBehaviour
                 else if (fm.AttackerName.Contains("召唤"))
                 {
                     lblPetName.text = fm.AttackerName;
-                    // PetHp is taken only from the pet's first line in this log and serves as its
+                    // PetMaxHp is taken only from the pet's first line in this log and serves as its
                     // maximum for the pet bar.
                     if (!isGetPetHP)
                     {
-                        PetHp = fm.AttackerLife;
+                        PetMaxHp = fm.AttackerLife;
                         isGetPetHP = true;
                     }
                     PetLife = fm.AttackerLife;
@@ -125,7 +126,7 @@ public partial class GameMainControl : MonoBehaviour
                 lblSystemMessage.text = string.Empty;
                 humMaxHp = 0;
                 humMaxMp = 0;
-                MonsterHp = 0;
+                MonsterMaxHp = 0;
                 MonsterLife = 0;
                 MonsterMp = 0;
                 PetLife = 0;
@@ -200,10 +201,10 @@ public partial class GameMainControl : MonoBehaviour
     /// </summary>
     void ReturnGetMonsterResult(EventBase eb)
     {
-        Monster m = (Monster)eb.eventValue;
-        if (m != null)
+        Monster monster = (Monster)eb.eventValue;
+        if (monster != null)
         {
-            List<FightMessage> fms = GameLocationLogic.HumFightWithMonster(false, m);
+            List<FightMessage> fms = GameLocationLogic.HumFightWithMonster(false, monster);
             Debug.Log("战斗信息行数：" + fms.Count + " " + fms[0].DropMessage);
             // A "战斗信息异常" marker on the first line sets ServerStopFight, and from then on no
             // further logs are queued. Reading fms[0] relies on the log having at least one line.
@@ -287,14 +288,14 @@ public partial class GameMainControl : MonoBehaviour
                     imgSC.enabled = GameSettings.humData.SCTime > DateTime.Now;
                     imgHP.enabled = GameSettings.humData.HPTime > DateTime.Now;
                     imgMP.enabled = GameSettings.humData.MPTime > DateTime.Now;
-                    DateTime dt;
+                    DateTime expEndTime;
                     // TotalFightCount is shown as seconds, and negative values display as 0.
-                    int totalMinutes = GameSettings.humData.TotalFightCount;
-                    if (totalMinutes < 0) { totalMinutes = 0; }
-                    string otherMessage = "剩余战斗秒数:" + totalMinutes + "秒，";
+                    int remainingSeconds = GameSettings.humData.TotalFightCount;
+                    if (remainingSeconds < 0) { remainingSeconds = 0; }
+                    string otherMessage = "剩余战斗秒数:" + remainingSeconds + "秒，";
                     if (AppConst.IsPhoneClient)
                     {
-                        otherMessage = "荣誉：" + GameSettings.humData.nIncSpell + ",剩余战斗秒数:" + totalMinutes + "秒，";
+                        otherMessage = "荣誉：" + GameSettings.humData.nIncSpell + ",剩余战斗秒数:" + remainingSeconds + "秒，";
                     }
                     if (GameSettings.humData.DCTime >= DateTime.Now)
                     {
@@ -328,12 +329,12 @@ public partial class GameMainControl : MonoBehaviour
                     }
                     // nExpTime is a string. If it cannot be parsed, the double-experience icon is
                     // hidden.
-                    if (DateTime.TryParse(GameSettings.humData.nExpTime, out dt))
+                    if (DateTime.TryParse(GameSettings.humData.nExpTime, out expEndTime))
                     {
-                        imgDouble.enabled = dt > DateTime.Now;
-                        if (dt > DateTime.Now)
+                        imgDouble.enabled = expEndTime > DateTime.Now;
+                        if (expEndTime > DateTime.Now)
                         {
-                            otherMessage += (GameSettings.humData.nExpRate + "倍还剩" + (int)(dt - DateTime.Now).TotalMinutes + "分钟");
+                            otherMessage += (GameSettings.humData.nExpRate + "倍还剩" + (int)(expEndTime - DateTime.Now).TotalMinutes + "分钟");
                         }
                     }
                     else
@@ -343,10 +344,10 @@ public partial class GameMainControl : MonoBehaviour
                     lblTotalFightSeconds.text = otherMessage;
                     // Only job 2 shows the pet bar. For other jobs it is collapsed by scaling its
                     // height to 0.
-                    if (GameSettings.humData.btJob == 2)
+                    if (GameSettings.humData.btJob == (byte)JobTypeEnums.Taos)
                     {
-                        lblPetLife.text = PetLife + "/" + PetHp;
-                        SliderPetHp.value = PetHp != 0 ? 100 * (PetLife / PetHp) : 0;
+                        lblPetLife.text = PetLife + "/" + PetMaxHp;
+                        SliderPetHp.value = PetMaxHp != 0 ? 100 * (PetLife / PetMaxHp) : 0;
                     }
                     else
                     {
@@ -356,9 +357,9 @@ public partial class GameMainControl : MonoBehaviour
                 if (lblMonsterLife != null)
                 {
                     lblMonsterName.text = monsterName;
-                    lblMonsterLife.text = MonsterLife + "/" + MonsterHp;
-                    // Before and between fights MonsterHp is 0 and the bar shows empty.
-                    SlidermonsterHp.value = MonsterHp != 0 ? 100 * (MonsterLife / MonsterHp) : 0;
+                    lblMonsterLife.text = MonsterLife + "/" + MonsterMaxHp;
+                    // Before and between fights MonsterMaxHp is 0 and the bar shows empty.
+                    SlidermonsterHp.value = MonsterMaxHp != 0 ? 100 * (MonsterLife / MonsterMaxHp) : 0;
 
                     // A MonsterMaxMp of 0 means the monster has no mana, and the bar is disabled
                     // instead of dividing by zero.
@@ -374,7 +375,7 @@ public partial class GameMainControl : MonoBehaviour
                     }
                     lblExp.text = GameSettings.humData.ablility.Exp + "/" + GameSettings.humData.ablility.MaxExp;
                     // Float division keeps the fraction, so 250/1000 gives 25.
-                    SliderhumExp.value = (Convert.ToSingle(100 * ((float)GameSettings.humData.ablility.Exp / (float)GameSettings.humData.ablility.MaxExp)));
+                    SliderhumExp.value = 100 * ((float)GameSettings.humData.ablility.Exp / GameSettings.humData.ablility.MaxExp);
                 }
             }
             NextSendTickCount = Environment.TickCount + SendIntervalMs;

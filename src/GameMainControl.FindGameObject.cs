@@ -22,10 +22,10 @@ using UnityEngine.UI;
 			resourceManager.Initialize();
 		}
 		
-		// Kept as a Type so AddComponent(itemClickCtrl) can be used below. The
+		// Kept as a Type so AddComponent(itemClickCtrlType) can be used below. The
 		// GetComponent<ItemClickCtrl>() after each AddComponent returns the first ItemClickCtrl on
 		// the object. That is the new one only if the object had none before.
-		itemClickCtrl = typeof(ItemClickCtrl);
+		itemClickCtrlType = typeof(ItemClickCtrl);
 
 		// Some fields are found under a different scene name. lblMonsterName is
 		// lblMonsterCharName, lblCDKResult is txtCKDMessage, lblMessage is lblFightMessage and
@@ -114,8 +114,6 @@ using UnityEngine.UI;
 		btnLast = GameObject.Find ("btnLast");
 		btnNext = GameObject.Find ("btnNext");
 		
-		
-		GameObject panelRightTools = GameObject.Find ("PanelRightTools");
 		
 		// Names are matched exactly, case included: checkWhite, but checkblue, checkyellow and
 		// checkbook. btnSKill below also has a capital K.
@@ -220,7 +218,6 @@ using UnityEngine.UI;
 		imgMP = GameObject.Find("imgMP").GetComponent<Image>();
 		imgDouble = GameObject.Find("imgDouble").GetComponent<Image>();
 		GameObject imgHumHeadBg = GameObject.Find("imgHumHeadBg");
-		GameObject imgMonsterHeadBg = GameObject.Find("imgMonsterHeadBg");
 		// On phone the head background depends on both job and sex. A btJob outside 0 to 2 leaves
 		// the scene's sprite unchanged. On desktop only btSex matters: true gives humbg1 and false
 		// gives humbg2.
@@ -313,7 +310,7 @@ using UnityEngine.UI;
 		{
 			btnPackage.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowPackage(true);});
-			btnPackage.AddComponent(itemClickCtrl);
+			btnPackage.AddComponent(itemClickCtrlType);
 			btnPackage.GetComponent<ItemClickCtrl>().sender = "背包";
 			btnPackage.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnPackage.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -323,7 +320,7 @@ using UnityEngine.UI;
 		{
 			btnStore.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowStore();});
-			btnStore.AddComponent(itemClickCtrl);
+			btnStore.AddComponent(itemClickCtrlType);
 			btnStore.GetComponent<ItemClickCtrl>().sender = "仓库";
 			btnStore.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnStore.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -332,7 +329,7 @@ using UnityEngine.UI;
 		{
 			btnTopLevel.GetComponent<Button>()
 				.onClick.AddListener(() => {GetTopLevel();});
-			btnTopLevel.AddComponent(itemClickCtrl);
+			btnTopLevel.AddComponent(itemClickCtrlType);
 			btnTopLevel.GetComponent<ItemClickCtrl>().sender = "排行榜";
 			btnTopLevel.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnTopLevel.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -341,7 +338,7 @@ using UnityEngine.UI;
 		{
 			btnSkill.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowSkillList();});
-			btnSkill.AddComponent(itemClickCtrl);
+			btnSkill.AddComponent(itemClickCtrlType);
 			btnSkill.GetComponent<ItemClickCtrl>().sender = "技能";
 			btnSkill.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnSkill.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -350,7 +347,7 @@ using UnityEngine.UI;
 		{
 			btnShop.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowShop();});
-			btnShop.AddComponent(itemClickCtrl);
+			btnShop.AddComponent(itemClickCtrlType);
 			btnShop.GetComponent<ItemClickCtrl>().sender = "商店";
 			btnShop.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnShop.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -359,7 +356,7 @@ using UnityEngine.UI;
 		{
 			btnBlackSmith.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowMineral();});
-			btnBlackSmith.AddComponent(itemClickCtrl);
+			btnBlackSmith.AddComponent(itemClickCtrlType);
 			btnBlackSmith.GetComponent<ItemClickCtrl>().sender = "锻造及合成";
 			btnBlackSmith.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnBlackSmith.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -368,7 +365,7 @@ using UnityEngine.UI;
 		{
 			btnPaimai.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowPanelSale();});
-			btnPaimai.AddComponent(itemClickCtrl);
+			btnPaimai.AddComponent(itemClickCtrlType);
 			btnPaimai.GetComponent<ItemClickCtrl>().sender = "交易行";
 			btnPaimai.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnPaimai.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -813,7 +810,7 @@ using UnityEngine.UI;
 		{
 			btnHelp.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowHelp();});
-			btnHelp.AddComponent(itemClickCtrl);
+			btnHelp.AddComponent(itemClickCtrlType);
 			btnHelp.GetComponent<ItemClickCtrl>().sender = "查看游戏帮助";
 			btnHelp.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnHelp.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -822,7 +819,7 @@ using UnityEngine.UI;
 		{
 			btnVIP.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowVipPanel();});
-			btnVIP.AddComponent(itemClickCtrl);
+			btnVIP.AddComponent(itemClickCtrlType);
 			btnVIP.GetComponent<ItemClickCtrl>().sender = "查看VIP权益";
 			btnVIP.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnVIP.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -831,7 +828,7 @@ using UnityEngine.UI;
 		{
 			btnCDk.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowCDK();});
-			btnCDk.AddComponent(itemClickCtrl);
+			btnCDk.AddComponent(itemClickCtrlType);
 			btnCDk.GetComponent<ItemClickCtrl>().sender = "输入充值卡";
 			btnCDk.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnCDk.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -840,7 +837,7 @@ using UnityEngine.UI;
 		{
 			btnHumSign.GetComponent<Button>()
 				.onClick.AddListener(() => {HumSign();});
-			btnHumSign.AddComponent(itemClickCtrl);
+			btnHumSign.AddComponent(itemClickCtrlType);
 			btnHumSign.GetComponent<ItemClickCtrl>().sender = "签到领奖励";
 			btnHumSign.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);	
 			btnHumSign.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -849,7 +846,7 @@ using UnityEngine.UI;
 		{
 			btnTuijian.GetComponent<Button>()
 				.onClick.AddListener(() => {Tuijian();});
-			btnTuijian.AddComponent(itemClickCtrl);
+			btnTuijian.AddComponent(itemClickCtrlType);
 			btnTuijian.GetComponent<ItemClickCtrl>().sender = "推广得元宝";
 			btnTuijian.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnTuijian.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -956,34 +953,34 @@ using UnityEngine.UI;
 		GameObject btnMakeFly2 = GameObject.Find ("btnMakeFly2");
 		GameObject btnMakeFlyUp = GameObject.Find ("btnMakeFlyUp");
 		GameObject btnMakeEquip = GameObject.Find ("btnMakeEquip");
-		// btnMakeGameObject is another copy of the btnMakeBook template, placed under PanelMineral
+		// btnGatherBook is another copy of the btnMakeBook template, placed under PanelMineral
 		// and wired to GatherBook. Its label is not set, so it shows the template's text.
-		GameObject btnMakeGameObject ;
+		GameObject btnGatherBook ;
 		
 		
 		if(AppConst.IsPhoneClient == true)
 		{
-			btnMakeGameObject = panelManager.CreateGameObjectOnParent("btnMakeBook", "PanelMineral");
+			btnGatherBook = panelManager.CreateGameObjectOnParent("btnMakeBook", "PanelMineral");
 		}
 		else
 		{
-			btnMakeGameObject = panelManager.CreateGameObjectOnParent("btnMakeBook", "PanelMineral");
+			btnGatherBook = panelManager.CreateGameObjectOnParent("btnMakeBook", "PanelMineral");
 		}
-		if(btnMakeGameObject != null)
+		if(btnGatherBook != null)
 		{
-			btnMakeGameObject.GetComponent<Button>()
+			btnGatherBook.GetComponent<Button>()
 				.onClick.AddListener(() => {GatherBook();});
-			RectTransform rectMakeBook = btnMakeGameObject.GetComponent<RectTransform>();
-			btnMakeGameObject.transform.localScale = Vector3.one;
-			btnMakeGameObject.transform.localPosition = Vector3.zero;
+			RectTransform rectGatherBook = btnGatherBook.GetComponent<RectTransform>();
+			btnGatherBook.transform.localScale = Vector3.one;
+			btnGatherBook.transform.localPosition = Vector3.zero;
 			
 			if(AppConst.IsPhoneClient == false)
 			{
-				rectMakeBook.localPosition = new Vector3(110f, 30f, 0f);
+				rectGatherBook.localPosition = new Vector3(110f, 30f, 0f);
 			}
 			else
 			{
-				rectMakeBook.localPosition = new Vector3(398, -500, 0);
+				rectGatherBook.localPosition = new Vector3(398, -500, 0);
 			}
 		}
 		if(btnMakeWeapone != null)
@@ -1034,7 +1031,7 @@ using UnityEngine.UI;
 		{
 			btnJJC.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowJJCList();});
-			btnJJC.AddComponent(itemClickCtrl);
+			btnJJC.AddComponent(itemClickCtrlType);
 			btnJJC.GetComponent<ItemClickCtrl>().sender = "竞技场";
 			btnJJC.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnJJC.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -1057,38 +1054,38 @@ using UnityEngine.UI;
 		
 		
 		
-		GameObject btnGuildList = null;
+		GameObject btnPhoneGuild = null;
 		if(AppConst.IsPhoneClient == true)
 		{
 			// On phone the guild entry is a copy of the btnJJC template with its label and sender
 			// replaced. Unlike the other tool buttons, it gets no enter or exit handlers. Desktop
 			// uses the scene's btnGuild instead.
-			btnGuildList = panelManager.CreateGameObjectOnParent("btnJJC", "PanelRightTools");
+			btnPhoneGuild = panelManager.CreateGameObjectOnParent("btnJJC", "PanelRightTools");
 		}
 		
-		if(btnGuildList != null)
+		if(btnPhoneGuild != null)
 		{
-			btnGuildList.GetComponentInChildren<Text>().text = "公会";
-			btnGuildList.GetComponent<Button>()
+			btnPhoneGuild.GetComponentInChildren<Text>().text = "公会";
+			btnPhoneGuild.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowGuildPanel();});
-			btnGuildList.AddComponent(itemClickCtrl);
-			btnGuildList.GetComponent<ItemClickCtrl>().sender = "公会";
+			btnPhoneGuild.AddComponent(itemClickCtrlType);
+			btnPhoneGuild.GetComponent<ItemClickCtrl>().sender = "公会";
 			
-			RectTransform rectGuildList = btnGuildList.GetComponent<RectTransform>();
-			btnGuildList.transform.localScale = Vector3.one;
-			btnGuildList.transform.localPosition = Vector3.zero;
+			RectTransform rectPhoneGuild = btnPhoneGuild.GetComponent<RectTransform>();
+			btnPhoneGuild.transform.localScale = Vector3.one;
+			btnPhoneGuild.transform.localPosition = Vector3.zero;
 			
 			if(AppConst.IsPhoneClient == true)
 			{
-				rectGuildList.localPosition = new Vector3(138, 200, 0);
+				rectPhoneGuild.localPosition = new Vector3(138, 200, 0);
 			}
 		}
 
 		// The chat box is created only on desktop, as a Talk instance under PanelTalkList.
-		GameObject btnSendTalkContent = GameObject.Find ("PanelTalkList");
+		GameObject panelTalkList = GameObject.Find ("PanelTalkList");
 		if(AppConst.IsPhoneClient == false)
 		{
-			if(btnSendTalkContent != null && panelManager != null)
+			if(panelTalkList != null && panelManager != null)
 			{
 				string parent = "PanelTalkList";
 				if(AppConst.IsPhoneClient == true)
@@ -1125,7 +1122,6 @@ using UnityEngine.UI;
 		GameObject txtGuildResNum = GameObject.Find ("txtGuildResNum");
 		
 		GameObject btnCreateGuild = GameObject.Find ("btnCreateGuild");
-		GameObject btnCloseGuild;
 		GameObject btnGuild = null;
 		// btnGuild is looked up only on desktop. On phone it stays null, and the guild panel opens
 		// from the cloned guild button above.
@@ -1135,11 +1131,11 @@ using UnityEngine.UI;
 		}
 		
 		
-		GameObject btnGuildList1 = GameObject.Find ("btnGuildList");
+		GameObject btnGuildList = GameObject.Find ("btnGuildList");
 		
 		GameObject btnGuildApplyList = GameObject.Find ("btnGuildApplyList");
 		
-		btnCloseGuild = GameObject.Find ("btnCloseGuild");
+		GameObject btnCloseGuild = GameObject.Find ("btnCloseGuild");
 		GameObject btnGuildListByPersonName = GameObject.Find ("btnGuildListByPersonName");
 		GameObject btnDotationGuildByGold = GameObject.Find ("btnDotationGuildByGold");
 		GameObject btnDotationGuildByDiamond = GameObject.Find ("btnDotationGuildByDiamond");
@@ -1151,7 +1147,7 @@ using UnityEngine.UI;
 		
 		if(btnGuild != null)
 		{
-			btnGuild.AddComponent(itemClickCtrl);
+			btnGuild.AddComponent(itemClickCtrlType);
 			btnGuild.GetComponent<ItemClickCtrl>().sender = "公会";
 			btnGuild.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnGuild.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -1173,13 +1169,13 @@ using UnityEngine.UI;
 			}
 			
 			
-			Button btnGuildList1Sc = null;
-			if(btnGuildList1 != null)
+			Button btnGuildListSc = null;
+			if(btnGuildList != null)
 			{
-				btnGuildList1Sc = btnGuildList1.GetComponent<Button>();
-				if(btnGuildList1Sc != null)
+				btnGuildListSc = btnGuildList.GetComponent<Button>();
+				if(btnGuildListSc != null)
 				{
-					btnGuildList1Sc.onClick.AddListener(() => {ShowGuildList();});
+					btnGuildListSc.onClick.AddListener(() => {ShowGuildList();});
 				}
 			}
 			Button btnGuildListByPersonNameSc = null;
@@ -1250,7 +1246,7 @@ using UnityEngine.UI;
 		{
 			btnDraw.GetComponent<Button>()
 				.onClick.AddListener(() => {ShowDrawPanel();});
-			btnDraw.AddComponent(itemClickCtrl);
+			btnDraw.AddComponent(itemClickCtrlType);
 			btnDraw.GetComponent<ItemClickCtrl>().sender = "抽奖";
 			btnDraw.GetComponent<ItemClickCtrl>().MouseEnterEvent += new MouseEnter (Button_MouseEnterEvent);
 			btnDraw.GetComponent<ItemClickCtrl>().MouseExitEvent += new MouseExit (Button_MouseExitEvent);
@@ -1272,13 +1268,13 @@ using UnityEngine.UI;
 		// here.
 		if(btnLast != null)
 		{
-			btnLast.AddComponent(itemClickCtrl);
+			btnLast.AddComponent(itemClickCtrlType);
 			
 		}
 		
 		if(btnNext != null)
 		{
-			btnNext.AddComponent(itemClickCtrl);
+			btnNext.AddComponent(itemClickCtrlType);
 			
 		}
 		#endregion		

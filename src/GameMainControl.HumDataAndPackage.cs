@@ -54,9 +54,6 @@ public partial class GameMainControl : MonoBehaviour
     /// </summary>
     private void ShowHumDataInfo()
     {
-        if (panelHumData != null)
-        {
-        }
         // The name label is set for any humData received. The other stats below are filled only
         // when the data belongs to the logged-in character.
         lblCharName.text = GameSettings.humData.sChrName;if (AppConst.IsPhoneClient) { lblHumCharName.text = GameSettings.humData.sChrName; }
@@ -85,7 +82,7 @@ public partial class GameMainControl : MonoBehaviour
                 // previous sprite. Other clients choose by sex only.
                 if (AppConst.IsPhoneClient)
                 {
-                    if (GameSettings.humData.btJob == 0)
+                    if (GameSettings.humData.btJob == (byte)JobTypeEnums.Warrior)
                     {
                         if (GameSettings.humData.btSex)
                         {
@@ -96,7 +93,7 @@ public partial class GameMainControl : MonoBehaviour
                             humBg.GetComponent<Image>().sprite = humBgTexture2;
                         }
                     }
-                    else if (GameSettings.humData.btJob == 1)
+                    else if (GameSettings.humData.btJob == (byte)JobTypeEnums.Wizard)
                     {
                         if (GameSettings.humData.btSex)
                         {
@@ -107,7 +104,7 @@ public partial class GameMainControl : MonoBehaviour
                             humBg.GetComponent<Image>().sprite = humBgTexture4;
                         }
                     }
-                    else if (GameSettings.humData.btJob == 2)
+                    else if (GameSettings.humData.btJob == (byte)JobTypeEnums.Taos)
                     {
                         if (GameSettings.humData.btSex)
                         {
@@ -492,9 +489,7 @@ public partial class GameMainControl : MonoBehaviour
         isInstore = true;
         isInshop = false;
         isInSell = false;
-        HumDataIndex hdi = new HumDataIndex();
-        hdi.nIdx = GameSettings.humData.nIdx;
-        Game.SendMessage(Operations.GetUserStoreInfo(hdi.nIdx));
+        Game.SendMessage(Operations.GetUserStoreInfo(GameSettings.humData.nIdx));
     }
     #endregion
 
@@ -578,7 +573,7 @@ public partial class GameMainControl : MonoBehaviour
         //先显示未装备图片
         for (int i = 1; i <= 14; i++)
         {
-            GameObject dressMask = null;
+            GameObject dressMask;
             if (isOther)
             {
                 dressMask = GameObject.Find("OtherDressMask" + i);
@@ -592,7 +587,7 @@ public partial class GameMainControl : MonoBehaviour
                 dressMask.GetComponentInChildren<Image>().sprite = dressGridTexture;
             }
 
-            GameObject dress = null;
+            GameObject dress;
             if (isOther)
             {
                 dress = GameObject.Find("OtherDress" + i);
@@ -608,19 +603,19 @@ public partial class GameMainControl : MonoBehaviour
             }
         }
 
-        List<HumItems> humItems = new List<HumItems>();
+        List<HumItems> dressList;
         if (isOther)
         {
-            humItems = GameSettings.otherHumDressList;
+            dressList = GameSettings.otherHumDressList;
         }
         else
         {
-            humItems = GameSettings.humDressList;
+            dressList = GameSettings.humDressList;
         }
         // A null list leaves only the empty-slot textures.
-        if (humItems != null)
+        if (dressList != null)
         {
-            foreach (HumItems item in humItems)
+            foreach (HumItems item in dressList)
             {
                 BindDress(item.StoreWhere, item.Items.Source, item, isOther);
             }
@@ -737,7 +732,6 @@ public partial class GameMainControl : MonoBehaviour
             case 52:
             case 53:
             case 54:
-                JobTypeEnums job = (JobTypeEnums)GameSettings.humData.btJob;
                 // Mode 10 needs btSex true and mode 11 needs btSex false; the level check comes
                 // only after the sex check passes.
                 if ((humItems.Items.StdMode == 10) || (humItems.Items.StdMode == 11))
@@ -1064,7 +1058,7 @@ public partial class GameMainControl : MonoBehaviour
         lblItemAlertMessage.text = string.Empty;
         CheckItemDescButtonState();
         Image imgItemIcon = UnityEngine.GameObject.Find("ImageItemIcon").GetComponent<Image>();
-        Sprite spt = null;
+        Sprite spt;
         // Sources from 585 upward each have their own sprite sheet named after the item. Lower
         // sources are sprites named by number inside the shared "Items" sheet.
         if (temHumItems.Items.Source >= 585)

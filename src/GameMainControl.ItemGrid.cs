@@ -30,10 +30,9 @@ public partial class GameMainControl : MonoBehaviour
 
 	public void DressDownItem(string DressIndex)
 	{
-		if (!(GameSettings.humData == null))
+		if (GameSettings.humData != null)
 		{
-			List<HumItems> list = new List<HumItems>();
-			list = ((!isShowOtherDress) ? GameSettings.humDressList : GameSettings.otherHumDressList);
+			List<HumItems> list = !isShowOtherDress ? GameSettings.humDressList : GameSettings.otherHumDressList;
 			foreach (HumItems item in list)
 			{
 				// int.Parse throws on a non-numeric index. Only the first item in that slot is
@@ -42,11 +41,11 @@ public partial class GameMainControl : MonoBehaviour
 				{
 					Game.SendMessage(Operations.DressOutItem(item));
 					ShowPackage(true);
-					GameObject gameObject = GameObject.Find("DressMask" + DressIndex);
-					if (gameObject != null)
+					GameObject dressMask = GameObject.Find("DressMask" + DressIndex);
+					if (dressMask != null)
 					{
-						gameObject.GetComponentInChildren<Image>().sprite = itemMaskTexture;
-						gameObject.GetComponentInChildren<Image>().color = Color.white;
+						dressMask.GetComponentInChildren<Image>().sprite = itemMaskTexture;
+						dressMask.GetComponentInChildren<Image>().color = Color.white;
 					}
 					break;
 				}
@@ -60,7 +59,7 @@ public partial class GameMainControl : MonoBehaviour
 		{
 			for (int j = 0; j < 7; j++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(Grid, Grid.transform.position, Grid.transform.rotation) as GameObject;
+				UnityEngine.Object.Instantiate(Grid, Grid.transform.position, Grid.transform.rotation);
 			}
 		}
 	}
@@ -194,65 +193,55 @@ public partial class GameMainControl : MonoBehaviour
 			{
 				if (item.DC > 0)
 				{
-					object obj = text;
-					text = string.Concat(obj, "<color=green>攻击：", item.Items.DC, "-", item.Items.DC2 + item.DC, "  (+", item.DC, ")</color>\n");
+					text = string.Concat(text, "<color=green>攻击：", item.Items.DC, "-", item.Items.DC2 + item.DC, "  (+", item.DC, ")</color>\n");
 				}
 				else if (item.Items.DC2 > 0 || item.Items.DC > 0)
 				{
-					object obj2 = text;
-					text = string.Concat(obj2, "<color=green>攻击：", item.Items.DC, "-", item.Items.DC2, "</color>\n");
+					text = string.Concat(text, "<color=green>攻击：", item.Items.DC, "-", item.Items.DC2, "</color>\n");
 				}
 			}
 			if (item.Items.AC2 >= 0 || item.Items.AC >= 0)
 			{
 				if (item.AC > 0)
 				{
-					object obj3 = text;
-					text = string.Concat(obj3, "<color=green>防御：", item.Items.AC, "-", item.Items.AC2 + item.AC, "  (+", item.AC, ")</color>\n");
+					text = string.Concat(text, "<color=green>防御：", item.Items.AC, "-", item.Items.AC2 + item.AC, "  (+", item.AC, ")</color>\n");
 				}
 				else if (item.Items.AC2 > 0 || item.Items.AC > 0)
 				{
-					object obj4 = text;
-					text = string.Concat(obj4, "<color=green>防御：", item.Items.AC, "-", item.Items.AC2, "</color>\n");
+					text = string.Concat(text, "<color=green>防御：", item.Items.AC, "-", item.Items.AC2, "</color>\n");
 				}
 			}
 			if (item.Items.MC2 >= 0 || item.Items.MC >= 0)
 			{
 				if (item.MC > 0)
 				{
-					object obj5 = text;
-					text = string.Concat(obj5, "<color=green>魔攻：", item.Items.MC, "-", item.Items.MC2 + item.MC, "  (+", item.MC, ")</color>\n");
+					text = string.Concat(text, "<color=green>魔攻：", item.Items.MC, "-", item.Items.MC2 + item.MC, "  (+", item.MC, ")</color>\n");
 				}
 				else if (item.Items.MC2 > 0 || item.Items.MC > 0)
 				{
-					object obj6 = text;
-					text = string.Concat(obj6, "<color=green>魔攻：", item.Items.MC, "-", item.Items.MC2, "</color>\n");
+					text = string.Concat(text, "<color=green>魔攻：", item.Items.MC, "-", item.Items.MC2, "</color>\n");
 				}
 			}
 			if (item.Items.Mac2 >= 0 || item.Items.Mac >= 0)
 			{
 				if (item.MAC > 0)
 				{
-					object obj7 = text;
-					text = string.Concat(obj7, "<color=green>魔防：", item.Items.Mac, "-", item.Items.Mac2 + item.MAC, "  (+", item.MAC, ")</color>\n");
+					text = string.Concat(text, "<color=green>魔防：", item.Items.Mac, "-", item.Items.Mac2 + item.MAC, "  (+", item.MAC, ")</color>\n");
 				}
 				else if (item.Items.Mac2 > 0 || item.Items.Mac > 0)
 				{
-					object obj8 = text;
-					text = string.Concat(obj8, "<color=green>魔防：", item.Items.Mac, "-", item.Items.Mac2, "</color>\n");
+					text = string.Concat(text, "<color=green>魔防：", item.Items.Mac, "-", item.Items.Mac2, "</color>\n");
 				}
 			}
 			if (item.Items.SC2 >= 0 || item.Items.SC >= 0)
 			{
 				if (item.SC > 0)
 				{
-					object obj9 = text;
-					text = string.Concat(obj9, "<color=green>道术：", item.Items.SC, "-", item.Items.SC2 + item.SC, "  (+", item.SC, ")</color>\n");
+					text = string.Concat(text, "<color=green>道术：", item.Items.SC, "-", item.Items.SC2 + item.SC, "  (+", item.SC, ")</color>\n");
 				}
 				else if (item.Items.SC2 > 0 || item.Items.SC > 0)
 				{
-					object obj10 = text;
-					text = string.Concat(obj10, "<color=green>道术：", item.Items.SC, "-", item.Items.SC2, "</color>\n");
+					text = string.Concat(text, "<color=green>道术：", item.Items.SC, "-", item.Items.SC2, "</color>\n");
 				}
 			}
 		}
@@ -295,14 +284,13 @@ public partial class GameMainControl : MonoBehaviour
 
 	public void ShowDressItemToolTips(string dressIndx)
 	{
-		if (!(placeHolderText != null))
+		if (placeHolderText == null)
 		{
 			return;
 		}
-		Text componentInChildren = placeHolderText.GetComponentInChildren<Text>();
-		componentInChildren.text = string.Empty;
-		List<HumItems> list = new List<HumItems>();
-		list = ((!isShowOtherDress) ? GameSettings.humDressList : GameSettings.otherHumDressList);
+		Text tips = placeHolderText.GetComponentInChildren<Text>();
+		tips.text = string.Empty;
+		List<HumItems> list = !isShowOtherDress ? GameSettings.humDressList : GameSettings.otherHumDressList;
 		if (list == null)
 		{
 			return;
@@ -313,17 +301,16 @@ public partial class GameMainControl : MonoBehaviour
 			{
 				if (!isShowTip)
 				{
-					Items items = item.Items;
 					// Another player's gear is formatted as not dressed, so it gets a comparison
 					// with the local player's gear. The player's own gear skips comparing an item
 					// with itself.
 					if (isShowOtherDress)
 					{
-						FormatItemsTips(item, componentInChildren, false);
+						FormatItemsTips(item, tips, false);
 					}
 					else
 					{
-						FormatItemsTips(item, componentInChildren, true);
+						FormatItemsTips(item, tips, true);
 					}
 					placeHolderText.transform.position = new Vector3(Input.mousePosition.x + 90f, Input.mousePosition.y - 40f, 0f);
 					isShowTip = true;
@@ -332,32 +319,31 @@ public partial class GameMainControl : MonoBehaviour
 			}
 			else
 			{
-				componentInChildren.text = string.Empty;
+				tips.text = string.Empty;
 			}
 		}
 	}
 
 	public void ShowItemToolTips(object humItemObj)
 	{
-		if (humItemObj == null || !(placeHolderText != null))
+		if (humItemObj == null || placeHolderText == null)
 		{
 			return;
 		}
-		Text componentInChildren = placeHolderText.GetComponentInChildren<Text>();
+		Text tips = placeHolderText.GetComponentInChildren<Text>();
 		// A tip already showing is not replaced until HideItemToolTips clears the text.
-		if (componentInChildren.text != string.Empty)
+		if (tips.text != string.Empty)
 		{
 			return;
 		}
-		componentInChildren.text = string.Empty;
+		tips.text = string.Empty;
 		HumItems humItems = humItemObj as HumItems;
 		if (!isShowTip)
 		{
-			FormatItemsTips(humItems, componentInChildren, false);
-			Vector3 vector = Input.mousePosition;
+			FormatItemsTips(humItems, tips, false);
 			// Past the centre plus 300 px, the tip opens to the left of the cursor instead of the
 			// right.
-			if (vector.x > (float)(Screen.width / 2 + 300))
+			if (Input.mousePosition.x > Screen.width / 2 + 300)
 			{
 				placeHolderText.transform.position = new Vector3(Input.mousePosition.x - 90f, Input.mousePosition.y - 40f, 0f);
 			}
@@ -376,12 +362,11 @@ public partial class GameMainControl : MonoBehaviour
 			Sale sale = saleObj as Sale;
 			if (sale != null && placeHolderText != null)
 			{
-				Text componentInChildren = placeHolderText.GetComponentInChildren<Text>();
-				componentInChildren.text = string.Empty;
+				Text tips = placeHolderText.GetComponentInChildren<Text>();
+				tips.text = string.Empty;
 				if (!isShowTip)
 				{
-					HumItems humItems = sale.HumItems;
-					FormatItemsTips(humItems, componentInChildren, false);
+					FormatItemsTips(sale.HumItems, tips, false);
 					placeHolderText.transform.position = new Vector3(Input.mousePosition.x + 90f, Input.mousePosition.y - 40f, 0f);
 					isShowTip = true;
 				}
@@ -393,11 +378,11 @@ public partial class GameMainControl : MonoBehaviour
 	{
 		if (btnPlaceHolderText != null)
 		{
-			Text componentInChildren = btnPlaceHolderText.GetComponentInChildren<Text>();
-			componentInChildren.text = string.Empty;
+			Text tips = btnPlaceHolderText.GetComponentInChildren<Text>();
+			tips.text = string.Empty;
 			if (!isShowTip)
 			{
-				componentInChildren.text = tipstr;
+				tips.text = tipstr;
 				btnPlaceHolderText.transform.position = new Vector3(Input.mousePosition.x - 30f, Input.mousePosition.y + 30f, 0f);
 				isShowTip = true;
 			}
@@ -428,37 +413,32 @@ public partial class GameMainControl : MonoBehaviour
 			return;
 		}
 		ClosepanelPutItemInSale();
-		if (!(ConfirmFrm != null))
+		if (ConfirmFrm == null)
 		{
 			return;
 		}
 		ConfirmFrm.SetActive(true);
 		GameObject.Find("btnConfirm").SetActive(true);
-		Text componentInChildren = ConfirmFrm.GetComponentInChildren<Text>();
-		componentInChildren.text = message;
+		ConfirmFrm.GetComponentInChildren<Text>().text = message;
 		HumItems humItems = humItemObj as HumItems;
-		Image component = GameObject.Find("ImgConfirmItem").GetComponent<Image>();
-		Sprite sprite;
-		if (component != null)
+		Image imgConfirmItem = GameObject.Find("ImgConfirmItem").GetComponent<Image>();
+		if (imgConfirmItem != null)
 		{
-			sprite = null;
 			// The icon comes from temHumItems, not from humItemObj, so the caller must set
 			// temHumItems to the item being confirmed first. gridItemClick_ItemClickEvent and
 			// MakeItem do this before calling here.
-			sprite = ((temHumItems.Items.Source < 585) ? GetSpriteResources(string.Empty + temHumItems.Items.Source, "Items") : GetSpriteResources("Items" + temHumItems.Items.Source, "Items" + temHumItems.Items.Source));
-			component.sprite = sprite;
-			GameObject.Find("ImgConfirmItem").GetComponent<RectTransform>();
+			imgConfirmItem.sprite = temHumItems.Items.Source < 585 ? GetSpriteResources(string.Empty + temHumItems.Items.Source, "Items") : GetSpriteResources("Items" + temHumItems.Items.Source, "Items" + temHumItems.Items.Source);
 		}
 		// The frame gets one ItemClickCtrl, added on the first call. Removing the handler before
 		// adding it keeps that component at a single subscription, so one click sends one request.
-		if (ConfirmFrm.GetComponent<ItemClickCtrl>() == null) { ConfirmFrm.gameObject.AddComponent(itemClickCtrl); }
-		ItemClickCtrl component2 = ConfirmFrm.GetComponent<ItemClickCtrl>();
-		if (component2 != null)
+		if (ConfirmFrm.GetComponent<ItemClickCtrl>() == null) { ConfirmFrm.gameObject.AddComponent(itemClickCtrlType); }
+		ItemClickCtrl clickCtrl = ConfirmFrm.GetComponent<ItemClickCtrl>();
+		if (clickCtrl != null)
 		{
-			component2.sender = humItems;
-			component2.senderGameObject = ConfirmFrm;
-			component2.ItemClickEvent -= click_ItemClickEvent;
-			component2.ItemClickEvent += click_ItemClickEvent;
+			clickCtrl.sender = humItems;
+			clickCtrl.senderGameObject = ConfirmFrm;
+			clickCtrl.ItemClickEvent -= click_ItemClickEvent;
+			clickCtrl.ItemClickEvent += click_ItemClickEvent;
 		}
 	}
 
@@ -500,8 +480,7 @@ public partial class GameMainControl : MonoBehaviour
 
 	private string GetItemType(int stdMode)
 	{
-		int num = stdMode;
-		switch (num)
+		switch (stdMode)
 		{
 		case 0:
 			return "药品";
@@ -570,8 +549,7 @@ public partial class GameMainControl : MonoBehaviour
 	/// </summary>
 	private int GetItemDressIndex(int stdMode)
 	{
-		int num = stdMode;
-		switch (num)
+		switch (stdMode)
 		{
 		case 5:
 			return 8;
@@ -630,101 +608,100 @@ public partial class GameMainControl : MonoBehaviour
 
 	public void BindDress(int dressIndex, int itemSourceID, HumItems item, bool isOther)
 	{
-		GameObject gameObject;
+		GameObject dress;
 		if (isOther)
 		{
-			gameObject = GameObject.Find("OtherDress" + dressIndex);
+			dress = GameObject.Find("OtherDress" + dressIndex);
 		}
 		else
 		{
-			gameObject = GameObject.Find("Dress" + dressIndex);
+			dress = GameObject.Find("Dress" + dressIndex);
 		}
-		if (gameObject != null)
+		if (dress != null)
 		{
-			if (gameObject.GetComponent<ItemClickCtrl>() == null) { gameObject.AddComponent(itemClickCtrl); }
-			ItemClickCtrl component = gameObject.GetComponent<ItemClickCtrl>();
-			if (component != null)
+			if (dress.GetComponent<ItemClickCtrl>() == null) { dress.AddComponent(itemClickCtrlType); }
+			ItemClickCtrl clickCtrl = dress.GetComponent<ItemClickCtrl>();
+			if (clickCtrl != null)
 			{
-				component.sender = dressIndex;
-				component.senderGameObject = gameObject;
+				clickCtrl.sender = dressIndex;
+				clickCtrl.senderGameObject = dress;
 				// Phone clients get the click handler on another player's gear too. Desktop
 				// clients only get it on their own gear. Handlers are removed before being added
 				// because the same slot object is rebound on every refresh.
 				if (AppConst.IsPhoneClient)
 				{
-					component.ItemClickEvent -= DressItemClick_ItemClickEvent;
-					component.ItemClickEvent += DressItemClick_ItemClickEvent;
+					clickCtrl.ItemClickEvent -= DressItemClick_ItemClickEvent;
+					clickCtrl.ItemClickEvent += DressItemClick_ItemClickEvent;
 				}
 				else if (!isOther)
 				{
-					component.ItemClickEvent -= DressItemClick_ItemClickEvent;
-					component.ItemClickEvent += DressItemClick_ItemClickEvent;
+					clickCtrl.ItemClickEvent -= DressItemClick_ItemClickEvent;
+					clickCtrl.ItemClickEvent += DressItemClick_ItemClickEvent;
 				}
-				component.MouseEnterEvent -= DressitemClick_MouseEnterEvent;
-				component.MouseExitEvent -= itemClick_MouseExitEvent;
-				component.MouseEnterEvent += DressitemClick_MouseEnterEvent;
-				component.MouseExitEvent += itemClick_MouseExitEvent;
+				clickCtrl.MouseEnterEvent -= DressitemClick_MouseEnterEvent;
+				clickCtrl.MouseExitEvent -= itemClick_MouseExitEvent;
+				clickCtrl.MouseEnterEvent += DressitemClick_MouseEnterEvent;
+				clickCtrl.MouseExitEvent += itemClick_MouseExitEvent;
 			}
-			gameObject.GetComponentInChildren<Image>().sprite = itemMaskTexture;
+			dress.GetComponentInChildren<Image>().sprite = itemMaskTexture;
 			// Colour tier is the sum of the eight bonus stats: 0 is white, 1 blue, 2 yellow, 3 or
 			// more red. For example, AC 1 plus Luck 1 gives 2, which is yellow. A negative sum
 			// matches no branch and keeps itemMaskTexture.
-			int num = item.AC + item.DC + item.MAC + item.Luck + item.MC + item.MP + item.HP + item.SC;
-			if (num == 0)
+			int bonus = item.AC + item.DC + item.MAC + item.Luck + item.MC + item.MP + item.HP + item.SC;
+			if (bonus == 0)
 			{
-				gameObject.GetComponentInChildren<Image>().sprite = whiteDressTexture;
+				dress.GetComponentInChildren<Image>().sprite = whiteDressTexture;
 			}
-			else if (num == 1)
+			else if (bonus == 1)
 			{
-				gameObject.GetComponentInChildren<Image>().sprite = blueDressTexture;
+				dress.GetComponentInChildren<Image>().sprite = blueDressTexture;
 			}
-			else if (num == 2)
+			else if (bonus == 2)
 			{
-				gameObject.GetComponentInChildren<Image>().sprite = yellowDressTexture;
+				dress.GetComponentInChildren<Image>().sprite = yellowDressTexture;
 			}
-			else if (num >= 3)
+			else if (bonus >= 3)
 			{
-				gameObject.GetComponentInChildren<Image>().sprite = redDressTexture;
+				dress.GetComponentInChildren<Image>().sprite = redDressTexture;
 			}
 			// Items 398 and 176 are always red, whatever their bonuses.
 			if (item.Items.ItemID == 398 || item.Items.ItemID == 176)
 			{
-				gameObject.GetComponentInChildren<Image>().sprite = redDressTexture;
+				dress.GetComponentInChildren<Image>().sprite = redDressTexture;
 			}
 		}
-		GameObject gameObject2;
+		GameObject dressMask;
 		if (isOther)
 		{
-			gameObject2 = GameObject.Find("OtherDressMask" + dressIndex);
+			dressMask = GameObject.Find("OtherDressMask" + dressIndex);
 		}
 		else
 		{
-			gameObject2 = GameObject.Find("DressMask" + dressIndex);
+			dressMask = GameObject.Find("DressMask" + dressIndex);
 		}
-		Sprite sprite = null;
 		// Sources below 585 load by bare number from "Items". Higher ones use "Items" plus the
 		// number as both name and bundle. For example, 12 loads ("12", "Items") and 600 loads
 		// ("Items600", "Items600").
-		sprite = ((itemSourceID < 585) ? GetSpriteResources(string.Empty + itemSourceID, "Items") : GetSpriteResources("Items" + itemSourceID, "Items" + itemSourceID));
-		if (!(gameObject2 != null))
+		Sprite sprite = itemSourceID < 585 ? GetSpriteResources(string.Empty + itemSourceID, "Items") : GetSpriteResources("Items" + itemSourceID, "Items" + itemSourceID);
+		if (dressMask == null)
 		{
 			return;
 		}
-		gameObject2.GetComponentInChildren<Image>().sprite = sprite;
-		RectTransform component2 = gameObject2.GetComponent<RectTransform>();
+		dressMask.GetComponentInChildren<Image>().sprite = sprite;
+		RectTransform rect = dressMask.GetComponent<RectTransform>();
 		// Slot 8 shows the texture at 75%, so 64x96 becomes 48x72. Slot 4 uses native size, slot 1
 		// a fixed 25x25, and every other slot keeps its layout size.
 		if (dressIndex == 8)
 		{
-			component2.sizeDelta = new Vector2((float)sprite.texture.width * 0.75f, (float)sprite.texture.height * 0.75f);
+			rect.sizeDelta = new Vector2(sprite.texture.width * 0.75f, sprite.texture.height * 0.75f);
 		}
 		if (dressIndex == 4)
 		{
-			component2.sizeDelta = new Vector2((float)sprite.texture.width, (float)sprite.texture.height);
+			rect.sizeDelta = new Vector2(sprite.texture.width, sprite.texture.height);
 		}
 		if (dressIndex == 1)
 		{
-			component2.sizeDelta = new Vector2(25f, 25f);
+			rect.sizeDelta = new Vector2(25f, 25f);
 		}
 		// Only slot 14 also fills the separate imgItem14/imgOtherItem14 image, with a sprite named
 		// "chibang" plus the source id.
@@ -732,20 +709,20 @@ public partial class GameMainControl : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject3 = GameObject.Find("imgItem14");
+		GameObject wingImage;
 		if (isOther)
 		{
-			gameObject3 = GameObject.Find("imgOtherItem14");
+			wingImage = GameObject.Find("imgOtherItem14");
 		}
 		else
 		{
-			gameObject3 = GameObject.Find("imgItem14");
+			wingImage = GameObject.Find("imgItem14");
 		}
-		if (gameObject3 != null)
+		if (wingImage != null)
 		{
 			sprite = GetSpriteResources("chibang" + itemSourceID, "Items");
-			gameObject3.GetComponentInChildren<Image>().sprite = sprite;
-			gameObject3.GetComponent<Image>().enabled = true;
+			wingImage.GetComponentInChildren<Image>().sprite = sprite;
+			wingImage.GetComponent<Image>().enabled = true;
 		}
 	}
 
@@ -758,24 +735,24 @@ public partial class GameMainControl : MonoBehaviour
 
 	private void BindGridItem(List<HumItems> humItemsList, int storeWhere)
 	{
-		GameObject gameObject;
+		GameObject itemList;
 		if (storeWhere == 0)
 		{
-			gameObject = GameObject.Find("PanelPackageItemList");
+			itemList = GameObject.Find("PanelPackageItemList");
 		}
 		else if (storeWhere == -2)
 		{
-			gameObject = GameObject.Find("PanelShopItemList");
+			itemList = GameObject.Find("PanelShopItemList");
 		}
 		else
 		{
-			gameObject = GameObject.Find("PanelStoreItemList");
+			itemList = GameObject.Find("PanelStoreItemList");
 		}
-		if (!(gameObject != null))
+		if (itemList == null)
 		{
 			return;
 		}
-		foreach (Transform item in gameObject.transform)
+		foreach (Transform item in itemList.transform)
 		{
 			// Destroy is deferred to the end of the frame, so the old cells are still children
 			// while the new ones are added.
@@ -786,10 +763,10 @@ public partial class GameMainControl : MonoBehaviour
 		// subscribing.
 		for (int i = 0; i < GridNumCount; i++)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gridItemSources);
-			gameObject2.transform.parent = gameObject.transform;
-			RectTransform component = gameObject2.GetComponent<RectTransform>();
-			component.transform.localScale = new Vector3(1f, 1f, 1f);
+			GameObject cell = UnityEngine.Object.Instantiate(gridItemSources);
+			cell.transform.parent = itemList.transform;
+			RectTransform rect = cell.GetComponent<RectTransform>();
+			rect.transform.localScale = new Vector3(1f, 1f, 1f);
 			Sprite sprite = whiteTexture;
 			if (humItemsList == null || i >= humItemsList.Count)
 			{
@@ -797,20 +774,20 @@ public partial class GameMainControl : MonoBehaviour
 			}
 			HumItems humItems = humItemsList[i];
 			// Same tiering as BindDress. A negative sum keeps the whiteTexture default.
-			int num = humItems.AC + humItems.DC + humItems.MAC + humItems.Luck + humItems.MC + humItems.MP + humItems.HP + humItems.SC;
-			if (num == 0)
+			int bonus = humItems.AC + humItems.DC + humItems.MAC + humItems.Luck + humItems.MC + humItems.MP + humItems.HP + humItems.SC;
+			if (bonus == 0)
 			{
 				sprite = whiteTexture;
 			}
-			else if (num == 1)
+			else if (bonus == 1)
 			{
 				sprite = blueTexture;
 			}
-			else if (num == 2)
+			else if (bonus == 2)
 			{
 				sprite = yellowTexture;
 			}
-			else if (num >= 3)
+			else if (bonus >= 3)
 			{
 				sprite = redTexture;
 			}
@@ -818,29 +795,27 @@ public partial class GameMainControl : MonoBehaviour
 			{
 				sprite = redTexture;
 			}
-			gameObject2.gameObject.GetComponent<Image>().sprite = sprite;
-			gameObject2.gameObject.AddComponent(itemClickCtrl);
-			ItemClickCtrl component2 = gameObject2.gameObject.GetComponent<ItemClickCtrl>();
-			if (component2 != null)
+			cell.GetComponent<Image>().sprite = sprite;
+			cell.AddComponent(itemClickCtrlType);
+			ItemClickCtrl clickCtrl = cell.GetComponent<ItemClickCtrl>();
+			if (clickCtrl != null)
 			{
-				component2.sender = humItems;
-				component2.senderGameObject = gameObject2.gameObject;
-				component2.ItemClickEvent += gridItemClick_ItemClickEvent;
-				component2.MouseEnterEvent += itemClick_MouseEnterEvent;
-				component2.MouseExitEvent += itemClick_MouseExitEvent;
+				clickCtrl.sender = humItems;
+				clickCtrl.senderGameObject = cell;
+				clickCtrl.ItemClickEvent += gridItemClick_ItemClickEvent;
+				clickCtrl.MouseEnterEvent += itemClick_MouseEnterEvent;
+				clickCtrl.MouseExitEvent += itemClick_MouseExitEvent;
 			}
-			foreach (Transform item2 in gameObject2.transform)
+			foreach (Transform child in cell.transform)
 			{
 				// Stack counts show only above 1 and never in the shop grid.
-				if (item2.gameObject.name == "Text" && humItems.Count > 1 && storeWhere != -2)
+				if (child.gameObject.name == "Text" && humItems.Count > 1 && storeWhere != -2)
 				{
-					item2.gameObject.GetComponent<Text>().text = string.Empty + humItems.Count;
+					child.gameObject.GetComponent<Text>().text = string.Empty + humItems.Count;
 				}
-				if (item2.gameObject.name == "ImageItem")
+				if (child.gameObject.name == "ImageItem")
 				{
-					Sprite sprite2 = null;
-					sprite2 = ((humItems.Items.Source < 585) ? GetSpriteResources(string.Empty + humItems.Items.Source, "Items") : GetSpriteResources("Items" + humItems.Items.Source, "Items" + humItems.Items.Source));
-					item2.gameObject.GetComponentInChildren<Image>().sprite = sprite2;
+					child.gameObject.GetComponentInChildren<Image>().sprite = humItems.Items.Source < 585 ? GetSpriteResources(string.Empty + humItems.Items.Source, "Items") : GetSpriteResources("Items" + humItems.Items.Source, "Items" + humItems.Items.Source);
 				}
 			}
 		}
@@ -861,7 +836,7 @@ public partial class GameMainControl : MonoBehaviour
 		// The right half of the screen is treated as the bag and the left half as the shop or
 		// store panel. Bag clicks go by mode in this order: sell, sale, luck transfer, strengthen,
 		// then use or store.
-		if (Input.mousePosition.x > (float)(Screen.width / 2))
+		if (Input.mousePosition.x > Screen.width / 2)
 		{
 			if (isInSell)
 			{

@@ -218,7 +218,7 @@ public partial class GameMainControl : MonoBehaviour
                             iconSpirte = GetSpriteResources("Items" + sale.HumItems.Items.Source, "Items" + sale.HumItems.Items.Source);
                         }
                         t.gameObject.GetComponent<Image>().sprite = iconSpirte;
-                        t.gameObject.AddComponent(itemClickCtrl);
+                        t.gameObject.AddComponent(itemClickCtrlType);
                         ItemClickCtrl itemClick = t.gameObject.GetComponent<ItemClickCtrl>();
                         itemClick.sender = sale;
                         itemClick.MouseEnterEvent += new MouseEnter(itemClick_MouseEnterEvent);
@@ -230,20 +230,20 @@ public partial class GameMainControl : MonoBehaviour
                         Sprite iconSpirte = whiteTexture;
                         // This adds the stat values, not the number of stats set. AC 1 plus Luck 1
                         // gives 2 (yellow), and a single stat of 3 also gives red.
-                        int pwsCount = hi.AC + hi.DC + hi.MAC + hi.Luck + hi.MC + hi.MP + hi.HP + hi.SC;
-                        if (pwsCount == 0)
+                        int bonus = hi.AC + hi.DC + hi.MAC + hi.Luck + hi.MC + hi.MP + hi.HP + hi.SC;
+                        if (bonus == 0)
                         {
                             iconSpirte = whiteTexture;
                         }
-                        else if (pwsCount == 1)
+                        else if (bonus == 1)
                         {
                             iconSpirte = blueTexture;
                         }
-                        else if (pwsCount == 2)
+                        else if (bonus == 2)
                         {
                             iconSpirte = yellowTexture;
                         }
-                        else if (pwsCount >= 3)
+                        else if (bonus >= 3)
                         {
                             iconSpirte = redTexture;
                         }
@@ -261,7 +261,7 @@ public partial class GameMainControl : MonoBehaviour
                     //购买按钮
                     if (t.gameObject.name == "btnBuy")
                     {
-                        t.gameObject.AddComponent(itemClickCtrl);
+                        t.gameObject.AddComponent(itemClickCtrlType);
                         ItemClickCtrl itemClick = t.gameObject.GetComponent<ItemClickCtrl>();
                         // Sellers are matched by character name. Within 24 hours an own listing
                         // only shows its remaining time and gets no click handler. After that it
@@ -449,14 +449,14 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (sender != null)
         {
-            Sale HI = sender as Sale;
-            if (HI != null)
+            Sale sale = sender as Sale;
+            if (sale != null)
             {
                 panelItemDesc.SetActive(true);
                 isInhumData = false;
                 isInSale = true;
-                temHumItems = HI.HumItems;
-                temSale = HI;
+                temHumItems = sale.HumItems;
+                temSale = sale;
                 ShowItemDesc();
             }
         }
@@ -469,15 +469,15 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (sender != null)
         {
-            Sale HI = sender as Sale;
-            if (HI != null)
+            Sale sale = sender as Sale;
+            if (sale != null)
             {
                 #region
-                temHumItems = HI.HumItems;
-                temSale = HI;
+                temHumItems = sale.HumItems;
+                temSale = sale;
                 // Mode 0 is the purchase confirmation. BuySaleItem does the actual checks and the
                 // send.
-                ShowConfirmFrm(temHumItems, "你确认要拍下该物品么？这将花费<color=red>"+HI.Diamond+"</color>元宝",0);
+                ShowConfirmFrm(temHumItems, "你确认要拍下该物品么？这将花费<color=red>"+sale.Diamond+"</color>元宝",0);
                 #endregion
             }
         }
@@ -827,8 +827,6 @@ public partial class GameMainControl : MonoBehaviour
     public void ChangeItemLuckToNewItem()
     {
         Text txtAlert = GameObject.Find("lblItemLuckAlertMessage").GetComponent<Text>();
-        int itemIndex = 0;
-        int ItemLuck = 0; 
         //检查钱是否够
         if (GameSettings.humData.nGameDiamond < 50)
         {
@@ -1002,8 +1000,6 @@ public partial class GameMainControl : MonoBehaviour
         }
         #endregion
         Text txtAlert = GameObject.Find("lblPowerEquipMessage").GetComponent<Text>();
-        int itemIndex = 0;
-        int ItemLuck = 0;
         //检查元宝是否够
         if (GameSettings.humData.nGameDiamond < temHumItems.MakeCount + 1)
         {

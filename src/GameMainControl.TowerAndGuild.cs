@@ -79,9 +79,9 @@ public partial class GameMainControl : MonoBehaviour
     /// </summary>
     public void SendSpeakContent()
     {
-        var speakContent = GameObject.Find("txtTalkContent").GetComponent<InputField>();
-        if (speakContent == null) return;
-        if (speakContent.text.Length <= 0) return;
+        var talkInput = GameObject.Find("txtTalkContent").GetComponent<InputField>();
+        if (talkInput == null) return;
+        if (talkInput.text.Length <= 0) return;
         // Messages are sent only when at least 2 seconds have passed since lastSpeakTime (the last
         // send). Otherwise the typed text is left in the input.
         if ((DateTime.Now - lastSpeakTime).TotalSeconds >= 2) //操作时间间隔大于2秒
@@ -91,9 +91,9 @@ public partial class GameMainControl : MonoBehaviour
             speakMessage.HumIdx = GameSettings.humData.nIdx;
             // Sender name and yellow color are embedded as rich text. The local echo reuses the
             // same string.
-            speakMessage.SpeakContent = "<color=yellow>【" + GameSettings.humData.sChrName + "】：" + speakContent.text.Trim() + "</color>";
+            speakMessage.SpeakContent = "<color=yellow>【" + GameSettings.humData.sChrName + "】：" + talkInput.text.Trim() + "</color>";
             Game.SendMessage(Operations.SpeakBroadCast(speakMessage));
-            speakContent.text = string.Empty;
+            talkInput.text = string.Empty;
 
             // Local echo of the sent line. With 4 or more lines already shown, the box is cleared
             // first. For example, 3 lines become 4, and 4 lines become 1.
@@ -235,9 +235,9 @@ public partial class GameMainControl : MonoBehaviour
         float itemDefaultHeight = PanelGuildItemList.GetComponent<RectTransform>().sizeDelta.y;
         // Destroy is deferred to the end of the frame, so removing children while iterating the
         // transform is allowed. The old rows are still present during this frame.
-        foreach (Transform go in PanelGuildItemList.transform)
+        foreach (Transform row in PanelGuildItemList.transform)
         {
-            Destroy(go.gameObject);
+            Destroy(row.gameObject);
         }
         if (list != null)
         {
@@ -252,72 +252,72 @@ public partial class GameMainControl : MonoBehaviour
                 RectTransform panelRect = newPanel.GetComponent<RectTransform>();
                 panelRect.transform.localScale = new Vector3(1f, 1f, 1f);
                 n++;
-                foreach (Transform item2 in newPanel.transform)
+                foreach (Transform child in newPanel.transform)
                 {
 
-                    if (item2.gameObject.name == "GuildIdx")
+                    if (child.gameObject.name == "GuildIdx")
                     {
-                        item2.gameObject.GetComponent<Text>().text = n + ".";
+                        child.gameObject.GetComponent<Text>().text = n + ".";
                     }
-                    if (item2.gameObject.name == "GuildName")
+                    if (child.gameObject.name == "GuildName")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.GuildName;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.GuildName;
                     }
-                    if (item2.gameObject.name == "GuildLevel")
+                    if (child.gameObject.name == "GuildLevel")
                     {
                         if (AppConst.IsPhoneClient)
                         {
-                            item2.gameObject.GetComponent<Text>().text = "等级：" + item.Level;
+                            child.gameObject.GetComponent<Text>().text = "等级：" + item.Level;
                         }
                         else
                         {
-                            item2.gameObject.GetComponent<Text>().text = string.Empty + item.Level;
+                            child.gameObject.GetComponent<Text>().text = string.Empty + item.Level;
                         }
 
                     }
-                    if (item2.gameObject.name == "GuildNum")
+                    if (child.gameObject.name == "GuildNum")
                     {
                         // The plain value is written first and then replaced by the labelled text
                         // on phone clients.
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.Num;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.Num;
                         if (AppConst.IsPhoneClient)
                         {
-                            item2.gameObject.GetComponent<Text>().text = "会员数：" + item.Num;
+                            child.gameObject.GetComponent<Text>().text = "会员数：" + item.Num;
                         }
 
                     }
-                    if (item2.gameObject.name == "GuildMaster")
+                    if (child.gameObject.name == "GuildMaster")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.GuildMaster;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.GuildMaster;
                         if (AppConst.IsPhoneClient)
                         {
-                            item2.gameObject.GetComponent<Text>().text = "会长：" + item.GuildMaster;
+                            child.gameObject.GetComponent<Text>().text = "会长：" + item.GuildMaster;
                         }
                     }
-                    if (item2.gameObject.name == "GuildRes")
+                    if (child.gameObject.name == "GuildRes")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.GuildRes;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.GuildRes;
                         if (AppConst.IsPhoneClient)
                         {
-                            item2.gameObject.GetComponent<Text>().text = "公会资源：" + item.GuildRes;
+                            child.gameObject.GetComponent<Text>().text = "公会资源：" + item.GuildRes;
                         }
                     }
-                    if (item2.gameObject.name == "GuildLimit")
+                    if (child.gameObject.name == "GuildLimit")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.LimitLevel;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.LimitLevel;
                         if (AppConst.IsPhoneClient)
                         {
-                            item2.gameObject.GetComponent<Text>().text = "入会最低等级：" + item.LimitLevel;
+                            child.gameObject.GetComponent<Text>().text = "入会最低等级：" + item.LimitLevel;
                         }
                     }
-                    if (item2.gameObject.name == "btnApply")
+                    if (child.gameObject.name == "btnApply")
                     {
                         // The apply button is hidden when the guild's minimum level is above the
                         // player's level. For example, limit 30 and level 25 hides it. It is also
                         // hidden on the guild the player is master of.
                         if (item.LimitLevel > GameSettings.humData.ablility.Level)
                         {
-                            item2.gameObject.SetActive(false);
+                            child.gameObject.SetActive(false);
                         }
                         else
                         {
@@ -326,25 +326,25 @@ public partial class GameMainControl : MonoBehaviour
 
                                 // Rows are fresh instances on every refresh, so each button gets
                                 // its click handler subscribed once.
-                                item2.gameObject.AddComponent(itemClickCtrl);
-                                ItemClickCtrl clickCtrl = item2.gameObject.GetComponent<ItemClickCtrl>();
+                                child.gameObject.AddComponent(itemClickCtrlType);
+                                ItemClickCtrl clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                                 clickCtrl.sender = item;
                                 clickCtrl.ItemClickEvent += guilditemClick_ItemClickEvent;
-                                clickCtrl.senderGameObject = item2.gameObject;
+                                clickCtrl.senderGameObject = child.gameObject;
                             }
                             else
                             {
-                                item2.gameObject.SetActive(false);
+                                child.gameObject.SetActive(false);
                             }
                         }
                     }
-                    if (item2.gameObject.name == "btnShowGuildPersons")
+                    if (child.gameObject.name == "btnShowGuildPersons")
                     {
-                        item2.gameObject.AddComponent(itemClickCtrl);
-                        ItemClickCtrl clickCtrl = item2.gameObject.GetComponent<ItemClickCtrl>();
+                        child.gameObject.AddComponent(itemClickCtrlType);
+                        ItemClickCtrl clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                         clickCtrl.sender = item;
                         clickCtrl.ItemClickEvent += ShowGuildPersonListClick_ItemClickEvent;
-                        clickCtrl.senderGameObject = item2.gameObject;
+                        clickCtrl.senderGameObject = child.gameObject;
                     }
 
                 }
@@ -361,11 +361,11 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (sender != null)
         {
-            Guild smallMessage = sender as Guild;
-            if (smallMessage != null)
+            Guild guild = sender as Guild;
+            if (guild != null)
             {
                 GuildApplication application = new GuildApplication();
-                application.GuildId = smallMessage.Id;
+                application.GuildId = guild.Id;
                 application.PersonName = GameSettings.sCharName;
                 // State 0 is shown as "申请中" in the application list; 1 means approved and 2
                 // rejected.
@@ -391,14 +391,14 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (sender != null)
         {
-            Guild smallMessage = sender as Guild;
-            if (smallMessage != null)
+            Guild guild = sender as Guild;
+            if (guild != null)
             {
                 if (PanelGuildPersonList != null)
                 {
                     PanelGuildPersonList.SetActive(true);
                 }
-                Game.SendMessage(Operations.GetGuildPersonList(smallMessage.Id));
+                Game.SendMessage(Operations.GetGuildPersonList(guild.Id));
             }
         }
     }
@@ -460,35 +460,33 @@ public partial class GameMainControl : MonoBehaviour
             return;
         }
         float itemDefaultHeight = PanelGuildApplyItemList.GetComponent<RectTransform>().sizeDelta.y;
-        foreach (Transform go in PanelGuildApplyItemList.transform)
+        foreach (Transform row in PanelGuildApplyItemList.transform)
         {
-            Destroy(go.gameObject);
+            Destroy(row.gameObject);
         }
         if (list != null)
         {
-            int n = 1;
             foreach (GuildApplication item in list)
             {
                 GameObject newPanel = GameObject.Instantiate(guildApplyItemSources);
                 newPanel.transform.parent = PanelGuildApplyItemList.transform;
                 RectTransform panelRect = newPanel.GetComponent<RectTransform>();
                 panelRect.transform.localScale = new Vector3(1f, 1f, 1f);
-                foreach (Transform item2 in newPanel.transform)
+                foreach (Transform child in newPanel.transform)
                 {
-                    if (item2.gameObject.name == "Id")
+                    if (child.gameObject.name == "Id")
                     {
-                        item2.gameObject.GetComponent<Text>().text = item.Id.ToString();
+                        child.gameObject.GetComponent<Text>().text = item.Id.ToString();
                     }
-                    n++;
-                    if (item2.gameObject.name == "PersonName")
+                    if (child.gameObject.name == "PersonName")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.PersonName;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.PersonName;
                     }
-                    if (item2.gameObject.name == "CreateTime")
+                    if (child.gameObject.name == "CreateTime")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.CreateTime;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.CreateTime;
                     }
-                    if (item2.gameObject.name == "State")
+                    if (child.gameObject.name == "State")
                     {
                         string stateShowMessage = string.Empty;
                         if (item.State == 0)
@@ -503,23 +501,23 @@ public partial class GameMainControl : MonoBehaviour
                         {
                             stateShowMessage = "申请被拒绝";
                         }
-                        item2.gameObject.GetComponent<Text>().text = stateShowMessage;
+                        child.gameObject.GetComponent<Text>().text = stateShowMessage;
                     }
-                    if (item2.gameObject.name == "btnApplyOperation")
+                    if (child.gameObject.name == "btnApplyOperation")
                     {
                         // Only approved applications (State 1) lose the button, so pending and
                         // rejected ones can both be approved.
                         if (item.State == 1)
                         {
-                            item2.gameObject.SetActive(false);
+                            child.gameObject.SetActive(false);
                         }
                         else
                         {
-                            item2.gameObject.AddComponent(itemClickCtrl);
-                            ItemClickCtrl clickCtrl = item2.gameObject.GetComponent<ItemClickCtrl>();
+                            child.gameObject.AddComponent(itemClickCtrlType);
+                            ItemClickCtrl clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                             clickCtrl.sender = item;
                             clickCtrl.ItemClickEvent += guildApplyitemClick_ItemClickEvent;
-                            clickCtrl.senderGameObject = item2.gameObject;
+                            clickCtrl.senderGameObject = child.gameObject;
                         }
                     }
 
@@ -568,9 +566,9 @@ public partial class GameMainControl : MonoBehaviour
             return;
         }
         float itemDefaultHeight = PanelGuildPersonItemList.GetComponent<RectTransform>().sizeDelta.y;
-        foreach (Transform go in PanelGuildPersonItemList.transform)
+        foreach (Transform row in PanelGuildPersonItemList.transform)
         {
-            Destroy(go.gameObject);
+            Destroy(row.gameObject);
         }
         if (list != null)
         {
@@ -589,35 +587,35 @@ public partial class GameMainControl : MonoBehaviour
                 newPanel.transform.parent = PanelGuildPersonItemList.transform;
                 RectTransform panelRect = newPanel.GetComponent<RectTransform>();
                 panelRect.transform.localScale = new Vector3(1f, 1f, 1f);
-                foreach (Transform item2 in newPanel.transform)
+                foreach (Transform child in newPanel.transform)
                 {
-                    if (item2.gameObject.name == "Id")
+                    if (child.gameObject.name == "Id")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + n;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + n;
                     }
 
-                    if (item2.gameObject.name == "PersonName")
+                    if (child.gameObject.name == "PersonName")
                     {
 
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.PersonName;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.PersonName;
 
                     }
-                    if (item2.gameObject.name == "CreateTime")
+                    if (child.gameObject.name == "CreateTime")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.CreateTime;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.CreateTime;
                     }
-                    if (item2.gameObject.name == "Title")
+                    if (child.gameObject.name == "Title")
                     {
-                        item2.gameObject.GetComponent<Text>().text = item.Title;
+                        child.gameObject.GetComponent<Text>().text = item.Title;
                     }
 
-                    if (item2.gameObject.name == "GuildRes")
+                    if (child.gameObject.name == "GuildRes")
                     {
-                        item2.gameObject.GetComponent<Text>().text = string.Empty + item.SendRes;
+                        child.gameObject.GetComponent<Text>().text = string.Empty + item.SendRes;
 
                     }
 
-                    if (item2.gameObject.name == "btnPersonOperation")
+                    if (child.gameObject.name == "btnPersonOperation")
                     {
                         // Button rules: on the player's own row the master gets no button (the
                         // master cannot leave) and a member gets "退会". On other rows only the
@@ -630,17 +628,17 @@ public partial class GameMainControl : MonoBehaviour
 
                             if (isMaster)
                             {
-                                item2.gameObject.SetActive(false);
+                                child.gameObject.SetActive(false);
                             }
                             else
                             {
-                                item2.gameObject.SetActive(true);
-                                item2.gameObject.GetComponentInChildren<Text>().text = "退会";
-                                item2.gameObject.AddComponent(itemClickCtrl);
-                                ItemClickCtrl clickCtrl = item2.gameObject.GetComponent<ItemClickCtrl>();
+                                child.gameObject.SetActive(true);
+                                child.gameObject.GetComponentInChildren<Text>().text = "退会";
+                                child.gameObject.AddComponent(itemClickCtrlType);
+                                ItemClickCtrl clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                                 clickCtrl.sender = item;
                                 clickCtrl.ItemClickEvent += guildPersonitemClick_ItemClickEvent;
-                                clickCtrl.senderGameObject = item2.gameObject;
+                                clickCtrl.senderGameObject = child.gameObject;
                             }
 
                         }
@@ -648,16 +646,16 @@ public partial class GameMainControl : MonoBehaviour
                         {
                             if (isMaster)
                             {
-                                item2.gameObject.SetActive(true);
-                                item2.gameObject.AddComponent(itemClickCtrl);
-                                ItemClickCtrl clickCtrl = item2.gameObject.GetComponent<ItemClickCtrl>();
+                                child.gameObject.SetActive(true);
+                                child.gameObject.AddComponent(itemClickCtrlType);
+                                ItemClickCtrl clickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                                 clickCtrl.sender = item;
                                 clickCtrl.ItemClickEvent += guildPersonitemClick_ItemClickEvent;
-                                clickCtrl.senderGameObject = item2.gameObject;
+                                clickCtrl.senderGameObject = child.gameObject;
                             }
                             else
                             {
-                                item2.gameObject.SetActive(false);
+                                child.gameObject.SetActive(false);
                             }
                         }
                     }
@@ -677,11 +675,11 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (sender != null)
         {
-            GuildPerson smallMessage = sender as GuildPerson;
-            if (smallMessage != null)
+            GuildPerson person = sender as GuildPerson;
+            if (person != null)
             {
-                Debug.Log("删除工会成员：" + smallMessage.PersonName);
-                Game.SendMessage(Operations.GuildPersonDelete(smallMessage));
+                Debug.Log("删除工会成员：" + person.PersonName);
+                Game.SendMessage(Operations.GuildPersonDelete(person));
             }
         }
         if (parent != null)
@@ -699,11 +697,11 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (sender != null)
         {
-            GuildPerson smallMessage = sender as GuildPerson;
-            if (smallMessage != null)
+            GuildPerson person = sender as GuildPerson;
+            if (person != null)
             {
-                Debug.Log("退出公会：" + smallMessage.PersonName);
-                Game.SendMessage(Operations.GuildPersonDelete(smallMessage));
+                Debug.Log("退出公会：" + person.PersonName);
+                Game.SendMessage(Operations.GuildPersonDelete(person));
 
             }
         }

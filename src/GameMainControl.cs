@@ -137,10 +137,10 @@ public partial class GameMainControl : MonoBehaviour
     private float MonsterLife;
     private float PetLife;
     private float PetMp;
-    private float PetHp;
+    private float PetMaxHp;
     private float humMaxHp;
     private float humMaxMp;
-    private float MonsterHp;
+    private float MonsterMaxHp;
     private float HumMp;
     private float MonsterMp;
     private float MonsterMaxMp;
@@ -229,7 +229,7 @@ public partial class GameMainControl : MonoBehaviour
 
 
     ResourceManager resourceManager;
-    System.Type itemClickCtrl = null;
+    System.Type itemClickCtrlType = null;
 
     private GameObject PanelGuild;
     GameObject btnStartDraw = null;
@@ -314,7 +314,7 @@ public partial class GameMainControl : MonoBehaviour
         EventDispatcher.Instance().RegistEventListener("OnGetMonsterInMap", OnGetMonsterInMapEventCallback);
         EventDispatcher.Instance().RegistEventListener("OnGetContinueFight", OnGetContinueFightEventCallback);
         EventDispatcher.Instance().RegistEventListener("OnGetSkillList", OnGetSkillListEventCallback);
-        EventDispatcher.Instance().RegistEventListener("OnGetBroadCastMassage", OnOnGetBroadCastMassageCallback);
+        EventDispatcher.Instance().RegistEventListener("OnGetBroadCastMassage", OnGetBroadCastMessageCallback);
         EventDispatcher.Instance().RegistEventListener("OnGetShopItems", OnGetShopItemsEventCallback);
         EventDispatcher.Instance().RegistEventListener("OnGetAutoFightResult", OnGetAutoFightResultEventCallback);
         EventDispatcher.Instance().RegistEventListener("OnGetMakeItemResult", OnGetMakeItemResultEventCallback);
