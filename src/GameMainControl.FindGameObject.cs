@@ -1,3 +1,4 @@
+using Components.Enumerations;
 using SimpleFramework;
 using SimpleFramework.Manager;
 using UnityEngine;
@@ -225,7 +226,7 @@ using UnityEngine.UI;
 		{
 			if(AppConst.IsPhoneClient == true)
 			{
-				if(GameSettings.humData.btJob == 0)//战士
+				if(GameSettings.humData.btJob == (byte)JobTypeEnums.Warrior)
 				{
 					if(GameSettings.humData.btSex)
 					{
@@ -236,7 +237,7 @@ using UnityEngine.UI;
 						imgHumHeadBg.GetComponent<Image>().sprite = GetSpriteResources("humbg5", "humbg5");
 					}
 				}
-				else if(GameSettings.humData.btJob == 1) //道士
+				else if(GameSettings.humData.btJob == (byte)JobTypeEnums.Wizard)
 				{
 					if(GameSettings.humData.btSex)
 					{
@@ -247,7 +248,7 @@ using UnityEngine.UI;
 						imgHumHeadBg.GetComponent<Image>().sprite = GetSpriteResources("humbg6", "humbg6");
 					}
 				}
-				else if(GameSettings.humData.btJob == 2) //法师
+				else if(GameSettings.humData.btJob == (byte)JobTypeEnums.Taos)
 				{
 					if(GameSettings.humData.btSex)
 					{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Components.Entities;
+using Components.Enumerations;
 
 namespace Components.Actors
 {
@@ -66,9 +67,9 @@ namespace Components.Actors
         /// </summary>
         public override int GetMagicMPow(HumMagic magic)
         {
-            if (HumData.btJob == 0)
+            if (HumData.btJob == (byte)JobTypeEnums.Warrior)
                 return Roll(Ability.DC, Ability.MaxDc);
-            if (HumData.btJob == 2)
+            if (HumData.btJob == (byte)JobTypeEnums.Taos)
                 return Roll(Ability.SC, Ability.MaxSc) + scBufferNum;
             return Roll(Ability.MC, Ability.MaxMc);
         }
